@@ -1138,6 +1138,80 @@ namespace Welririx.AssetManagement {
       return keys;
     }
     #endregion
+    #region "Delete selected usage rows the user may delete"
+    /// <summary>
+    /// The cost type of a summary ordinal, by its letter: the ResourceUsage menu item of that type.
+    /// </summary>
+    private static readonly Dictionary<string, string> m_UsageTypeIds = new Dictionary<string, string>
+    {
+      { "L", "Labor" }, { "V", "Vehicle" }, { "P", "PlantEquipment" }, { "F", "FleetEquipment" },
+      { "C", "Professional" }, { "T", "Tool" }, { "X", "ExtraItem" }
+    };
+    /// <summary>
+    /// Each selected ordinal, e.g. "L42", names a cost by type letter and key. Costs of a type whose
+    /// access id the user holds are deleted; the names of the other types are collected.
+    /// </summary>
+    private Result DeleteSelectedUsageRowsIfAccessAllows(ref List<string> selectedKeys, ref List<string> typeNames, out bool foundResult, out bool foundNoAccessResult)
+    {
+      Result r = Result.Success;
+      foundResult = false;
+      foundNoAccessResult = false;
+
+      if (selectedKeys == null)
+      {
+        return r;
+      }
+      ResourceUsageConfig config = (ResourceUsageConfig) ConfigContext.GetConfig("ResourceUsage");
+      SectionConfigElement sectionConfig = config == null ? null : config.Config.GetSectionGroupInspection();
+
+      foreach (string key in selectedKeys)
+      {
+        string typeId = "";
+        m_UsageTypeIds.TryGetValue(key.Substring(0, 1), out typeId);
+        ItemConfigElement usageType = null;
+        if (sectionConfig != null)
+        {
+          foreach (ItemConfigElement el in sectionConfig.Menu.Items)
+          {
+            if (el.Id == typeId)
+            {
+              usageType = el;
+            }
+          }
+        }
+        if (usageType == null || !CurrentUser.HasAccess(usageType.AccessId))
+        {
+          string typeName = usageType == null ? typeId : usageType.Name;
+          if (!typeNames.Contains(typeName))
+          {
+            typeNames.Add(typeName);
+          }
+          foundNoAccessResult = true;
+          continue;
+        }
+
+        IComponent cost = null;
+        switch (key.Substring(0, 1))
+        {
+          case "L": cost = NewComponent<IGroupInspectionLaborCost>(); break;
+          case "V": cost = NewComponent<IGroupInspectionVehicleCost>(); break;
+          case "P": cost = NewComponent<IGroupInspectionPlantEquipmentCost>(); break;
+          case "F": cost = NewComponent<IGroupInspectionFleetEquipmentCost>(); break;
+          case "C": cost = NewComponent<IGroupInspectionContractorCost>(); break;
+          case "T": cost = NewComponent<IGroupInspectionToolCost>(); break;
+          case "X": cost = NewComponent<IGroupInspectionExtraItemCost>(); break;
+        }
+        cost.SetProperty("CostKey", Converter.CastToInt(key.Substring(1)));
+        r += cost.LoadByKey();
+        if (r.IsSuccess && !r.IsNoDataFound)
+        {
+          r += cost.Delete();
+          foundResult = true;
+        }
+      }
+      return r;
+    }
+    #endregion
     #region "on delete selected usage"
     /// <summary>
     /// Rows the user may delete are removed. The type names of rows blocked by access are gathered

@@ -142,7 +142,7 @@ namespace Welririx.AssetManagement {
 
             if (days > 0) {
                 //validate the hours worked based on number of days and % of hours in the day
-                result += ResourceUsageUtils.CalculateUsagePercentage(feqParams.Usage, days, percentageHours, ref usagePercentage);
+                result += ResourceUsageUtils.CalculateUsagePercentage(feqParams.Usage, days, percentageHours, out usagePercentage);
             }
 
             if (feq.IsLoaded) {                      
@@ -327,7 +327,7 @@ namespace Welririx.AssetManagement {
             double usagePercentage = peqParams.Usage;
             if (days > 0) {
                 //validate the hours worked based on number of days and % of hours in the day
-                result += ResourceUsageUtils.CalculateUsagePercentage(peqParams.Usage, days, percentageHours, ref usagePercentage);
+                result += ResourceUsageUtils.CalculateUsagePercentage(peqParams.Usage, days, percentageHours, out usagePercentage);
             }
 
             // Same accumulate-then-override rule as for fleet units. A supplied total above zero

@@ -1,0 +1,589 @@
+// Stand-in for the asset registry of the product (namespace Welririx.AssetManagement): the asset,
+// asset type, inspection and group-inspection components the module works on, and the registry's popups.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Search;
+using Welririx.UI.Web.Controls;
+using Welririx.Resources;
+using Welririx.Contract;
+using Welririx.WorkManagement;
+
+namespace Welririx.AssetManagement
+{
+    public enum AssetInspectionSource
+    {
+        GroupInspection,
+        Service
+    }
+
+    /// <summary>Asset type keys; keys of 1 or less mean "no asset type" to the module.</summary>
+    public enum AssetType
+    {
+        Building = 2,
+        Landscape,
+        StreetAppurtenance,
+        Park,
+        SewerMainGravity,
+        SewerServiceLine,
+        StormChannel,
+        StormMain,
+        StormServiceLine,
+        WaterMain,
+        WaterServiceLine,
+        Bridge,
+        StreetSegment,
+        SewerMiscellaneous,
+        WaterMiscellaneous,
+        StormMiscellaneous,
+        PlantMiscellaneous,
+        IndWasteMain,
+        IndWasteMiscellaneous,
+        IndWasteServiceLine,
+        RailSegment,
+        RailAppurtenance,
+        RailBridge,
+        Sidewalk,
+        RainRoadway = 100,
+        ReservoirEmbankment,
+        ReservoirMiscellaneous,
+        UsageArea,
+        StormLevee,
+        Culvert
+    }
+
+    public enum AssetTypes
+    {
+        Vehicle,
+        PlantEquipment,
+        FleetEquipment
+    }
+
+    public interface IAsset
+    {
+        int AssetKey { get; set; }
+        string ID { get; set; }
+        string ID2 { set; }
+        string ParallelLineNumber { set; }
+        IAsset UnitIDAsset { get; }
+        IAsset UnitID2Asset { get; }
+        IAssetType AssetType { get; }
+        string UnitType { get; }
+        IBaseAsset Detail { get; }
+        string FormattedAssetId { get; }
+        Result LoadByKey();
+        void CopyFrom(IAsset source);
+        string GetFormattedAssetID();
+        string GetFormattedAssetID(string floorId, string roomId);
+        string GetFormattedAssetID(double fromFeet, double toFeet);
+    }
+
+    public interface IAssetGroupItem
+    {
+        IAsset Asset { get; }
+        bool AutoLoad { set; }
+        int ComponentOrder { get; set; }
+        int GroupItemKey { get; set; }
+        double FeetFromEntity { get; set; }
+        double FeetToEntity { get; set; }
+        int RoadwayFeature { set; }
+    }
+
+    public interface IAssetGroupItemCollection : IComponent, IEnumerable
+    {
+        int Count { get; }
+        void Add(IAssetGroupItem item);
+    }
+
+    public interface IAssetList
+    {
+        string ListId { set; }
+        IAssetTypeCollection CreateAssetTypeList();
+    }
+
+    public interface IAssetResponsibility
+    {
+        string Code { set; }
+        Result LoadByID();
+    }
+
+    public interface IAssetType
+    {
+        int AssetType { get; set; }
+        string FullDisplayName { get; }
+        string InspectionTypeComponentMoniker { get; }
+        bool IsSystemType();
+        string GetInspectionAccessPath();
+        Result LoadByKey();
+    }
+
+    public interface IAssetTypeBase
+    {
+        int AssetType { get; }
+    }
+
+    public interface IAssetTypeCollection
+    {
+        IEnumerable<IAssetType> PurchasedAssetTypes { get; }
+    }
+
+    public interface IBaseAsset
+    {
+        int AssetKey { get; }
+        object AssetType { get; }
+        IUnitType UnitType { get; }
+    }
+
+    public interface IExtraItem
+    {
+        string Code { get; set; }
+        decimal Rate { get; }
+    }
+
+    public interface IGroupInspection : IComponent
+    {
+        int GroupInspectionKey { get; set; }
+        IAssetType AssetType { get; }
+        AssetInspectionSource InspectionSource { get; set; }
+        int InspectionType { get; set; }
+        IGroupInspectionLaborCostCollection GroupInspLaborCosts { get; }
+        IGroupInspectionVehicleCostCollection GroupInspVehicleCosts { get; }
+        IGroupInspectionPlantEquipmentCostCollection GroupInspPlantEquipmentCosts { get; }
+        IGroupInspectionFleetEquipmentCostCollection GroupInspFleetEquipmentCosts { get; }
+        IGroupInspectionContractorCostCollection GroupInspContractorCosts { get; }
+        IGroupInspectionToolCostCollection GroupInspToolCosts { get; }
+        IGroupInspectionExtraItemCostCollection GroupInspExtraItemCosts { get; }
+        bool HasResourceUsage();
+        Result Delete(string mode);
+        Result SummarizeInspectionCosts(out DataTable table);
+        Result DisplayCostDistribution(ref DataTable table, DistributionType distributionType, int selectedCount);
+        Result DistributeCosts(DataTable table, DistributionType distributionType, int selectedCount);
+    }
+
+    public interface IGroupInspectionContractorCost : IComponent
+    {
+        int CostKey { set; }
+        int GroupAssessmentKey { get; }
+        IServiceContract Contract { get; }
+        IServiceContractRate ContractRate { get; }
+        IServiceContractLineItem ContractLineItem { get; }
+        IContactIdentity ContractorContact { get; }
+        double Usage { get; set; }
+        DateTime ChargeDateTime { get; set; }
+        DateTime ChargeDateTimeEnd { get; set; }
+        string Comments { get; set; }
+        decimal Rate { get; set; }
+        decimal TotalCost { set; }
+        IBudgetNumber SourceBudgetKey { get; set; }
+        IBudgetNumber DestinationBudgetKey { get; set; }
+        IGroupInspection GroupInspection { get; }
+    }
+
+    public interface IGroupInspectionContractorCostCollection : IComponent
+    {
+        int GroupInspection { set; }
+        Result FindByKey(int key, out IComponent component);
+    }
+
+    public interface IGroupInspectionExtraItemCost : IComponent
+    {
+        IExtraItem ExtraItem { get; }
+        double QuantityUsed { get; set; }
+        DateTime ChargeDateTime { set; }
+        DateTime ChargeDateTimeEnd { set; }
+        string Comments { get; set; }
+        decimal Rate { get; set; }
+        decimal TotalCost { set; }
+        IBudgetNumber SourceBudgetKey { set; }
+        IBudgetNumber DestinationBudgetKey { set; }
+        IGroupInspection GroupInspection { get; }
+    }
+
+    public interface IGroupInspectionExtraItemCostCollection : IComponent
+    {
+        int GroupInspection { set; }
+        Result FindByKey(int key, out IComponent component);
+    }
+
+    public interface IGroupInspectionFleetEquipmentCost : IComponent
+    {
+        int CostKey { get; }
+        IAsset EquipmentUnit { get; }
+        IUnitType EquipmentType { get; }
+        IEmployee Operator { get; }
+        double QuantityUsed { get; set; }
+        DateTime ChargeDateTime { get; set; }
+        DateTime ChargeDateTimeEnd { get; set; }
+        string Comments { get; set; }
+        decimal Rate { get; set; }
+        decimal TotalCost { set; }
+        IBudgetNumber SourceBudgetKey { get; set; }
+        IBudgetNumber DestinationBudgetKey { get; set; }
+        IGroupInspection GroupInspection { get; }
+    }
+
+    public interface IGroupInspectionFleetEquipmentCostCollection : IComponent, IEnumerable
+    {
+        int GroupInspection { set; }
+        Result FindByKey(int key, out IComponent component);
+        Result FindByKey(int key, ref IComponent component, ref int index);
+    }
+
+    public interface IGroupInspectionLaborCost : IComponent
+    {
+        int CostKey { get; }
+        DateTime ChargeDateTime { get; set; }
+        DateTime ChargeDateTimeEnd { get; set; }
+        decimal Rate { get; set; }
+        double HoursWorked { get; set; }
+        string Comments { get; set; }
+        IEmployee Employee { get; }
+        IJobClassification JobClassification { get; }
+        IPayType PayType { get; }
+        IBudgetNumber SourceBudgetKey { get; set; }
+        IBudgetNumber DestinationBudgetKey { get; set; }
+        IGroupInspection GroupInspection { get; }
+        Result CalculateHoursWorked(double hoursWorked, double days, double percentageHours, ref double hoursRegular);
+    }
+
+    public interface IGroupInspectionLaborCostCollection : IComponent, IEnumerable
+    {
+        int GroupInspection { set; }
+        Result FindByKey(int key, out IComponent component);
+    }
+
+    public interface IGroupInspectionPlantEquipmentCost : IComponent
+    {
+        int CostKey { get; }
+        IAsset EquipmentUnit { get; }
+        IUnitType EquipmentType { get; }
+        IEmployee Operator { get; }
+        double QuantityUsed { get; set; }
+        DateTime ChargeDateTime { get; set; }
+        DateTime ChargeDateTimeEnd { get; set; }
+        string Comments { get; set; }
+        decimal Rate { get; set; }
+        decimal TotalCost { set; }
+        IBudgetNumber SourceBudgetKey { get; set; }
+        IBudgetNumber DestinationBudgetKey { get; set; }
+        IGroupInspection GroupInspection { get; }
+    }
+
+    public interface IGroupInspectionPlantEquipmentCostCollection : IComponent, IEnumerable
+    {
+        int GroupInspection { set; }
+        Result FindByKey(int key, out IComponent component);
+        Result FindByKey(int key, ref IComponent component, ref int index);
+    }
+
+    public interface IGroupInspectionToolCost : IComponent
+    {
+        ITool Tool { get; }
+        double QuantityUsed { get; set; }
+        DateTime ChargeDateTime { set; }
+        DateTime ChargeDateTimeEnd { set; }
+        string Comments { get; set; }
+        decimal Rate { get; set; }
+        decimal TotalCost { set; }
+        IBudgetNumber SourceBudgetKey { set; }
+        IBudgetNumber DestinationBudgetKey { set; }
+        IGroupInspection GroupInspection { get; }
+    }
+
+    public interface IGroupInspectionToolCostCollection : IComponent
+    {
+        Result FindByKey(int key, out IComponent component);
+    }
+
+    public interface IGroupInspectionVehicleCost : IComponent
+    {
+        int CostKey { get; }
+        IAsset Vehicle { get; }
+        IUnitType VehicleType { get; }
+        IEmployee Operator { get; }
+        double QuantityUsed { get; set; }
+        DateTime ChargeDateTime { get; set; }
+        DateTime ChargeDateTimeEnd { get; set; }
+        string Comments { get; set; }
+        decimal Rate { get; set; }
+        decimal TotalCost { set; }
+        IBudgetNumber SourceBudgetKey { get; set; }
+        IBudgetNumber DestinationBudgetKey { get; set; }
+        IGroupInspection GroupInspection { get; }
+    }
+
+    public interface IGroupInspectionVehicleCostCollection : IComponent, IEnumerable
+    {
+        int GroupInspection { set; }
+        Result FindByKey(int key, out IComponent component);
+        Result FindByKey(int key, ref IComponent component, ref int index);
+    }
+
+    public interface IJobClassification
+    {
+        string Code { get; set; }
+    }
+
+    public interface IPayType
+    {
+        string Code { get; set; }
+    }
+
+    public interface ITool
+    {
+        string Code { get; set; }
+        decimal Rate { get; }
+    }
+
+    public interface IUnitType
+    {
+        string Code { get; set; }
+        string Description { get; }
+        decimal Rate { get; }
+        Result LoadByKey();
+        void CopyFrom(IUnitType source);
+    }
+
+    public enum TotalUsageSourceType
+    {
+        Inspections,
+        HandHeldInspection
+    }
+
+    /// <summary>The inspection tables of an asset type, as its AssetType record names them (one table for every source).</summary>
+    public static class BaseClassUtil
+    {
+        public static string GetAssetInspectionTableMoniker(int assetType, string source)
+        {
+            return Moniker(assetType, "InspectionMoniker");
+        }
+
+        public static string GetAssetInspectionTypeTableMoniker(int assetType, string source)
+        {
+            return Moniker(assetType, "InspectionTypeMoniker");
+        }
+
+        public static string GetAssetInspectionAppletMoniker(int assetType, string source)
+        {
+            return Moniker(assetType, "InspectionAppletMoniker");
+        }
+
+        private static string Moniker(int assetType, string column)
+        {
+            Dictionary<string, object> row = Store.Find("AssetType", "AssetType", assetType);
+            return row == null || !row.ContainsKey(column) ? "" : (string)row[column];
+        }
+    }
+
+    public class GroupInspectionVehicleCost
+    {
+        public static class Config
+        {
+            public static class Metadata
+            {
+                public static string ModuleCode { get { return "AssetManagement"; } }
+            }
+
+            public static class Properties
+            {
+                public static string VehicleUnitID { get { return "Asset.ID"; } }
+            }
+        }
+    }
+
+    public class GroupInspectionPlantEquipmentCost
+    {
+        public static class Config
+        {
+            public static class Metadata
+            {
+                public static string ModuleCode { get { return "AssetManagement"; } }
+            }
+
+            public static class Properties
+            {
+                public static string EquipmentUnitID { get { return "Asset.ID"; } }
+            }
+        }
+    }
+
+    public class GroupInspectionFleetEquipmentCost
+    {
+        public static class Config
+        {
+            public static class Metadata
+            {
+                public static string ModuleCode { get { return "AssetManagement"; } }
+            }
+
+            public static class Properties
+            {
+                public static string EquipmentUnitID { get { return "Asset.ID"; } }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The registry's popup of the inspection types of an asset type, searched by the name it is given;
+    /// hands back the chosen type's key and name.
+    /// </summary>
+    public class InspectionTypePopupApplet : StandInSearchApplet
+    {
+        public Result InitView(object assetType, object inspectionType)
+        {
+            string moniker = BaseClassUtil.GetAssetInspectionTypeTableMoniker(Converter.CastToInt(assetType), "S");
+            Table = moniker.Substring(moniker.LastIndexOf('.') + 1);
+            Fields = new[] { "InspectionType" };
+            Shown = new[] { "InspectionTypeKey", "InspectionType" };
+            Prefill["InspectionType"] = Converter.CastToString(inspectionType);
+            if (Store.Table(Table) != null && Store.Table(Table).Types.ContainsKey("AssetType.AssetType"))
+                Fixed.Add(new Filter("AssetType.AssetType", ComparisonOperator.Equals, Converter.CastToInt(assetType)));
+            return Open();
+        }
+
+        public override Result SelectRecord()
+        {
+            GridState gs = (GridState)GetControlValueContaining("grid");
+            if (gs.SelectedRows.Count == 0) return Result.Success;
+            GridState.GridRow row = gs.SelectedRows[0];
+            return Close(true, new[] { row.Cells["InspectionTypeKey"].Value, row.Cells["InspectionType"].Value });
+        }
+    }
+
+    /// <summary>
+    /// The asset types a customer has bought. None is, until a call of the caller's own (a test's)
+    /// marks one: the purchase check stays in force for every other start.
+    /// </summary>
+    public static class Purchases
+    {
+        private static readonly HashSet<int> bought = new HashSet<int>();
+
+        public static void Mark(params int[] assetTypes)
+        {
+            lock (bought) bought.UnionWith(assetTypes);
+        }
+
+        public static void Clear()
+        {
+            lock (bought) bought.Clear();
+        }
+
+        internal static bool Has(int assetType)
+        {
+            lock (bought) return bought.Contains(assetType);
+        }
+    }
+
+    public class AssetListComponent : ComponentBase
+    {
+        public IAssetTypeCollection CreateAssetTypeList()
+        {
+            return Store.New<IAssetTypeCollection>();
+        }
+    }
+
+    public class AssetTypeCollectionComponent : ComponentBase
+    {
+        public IEnumerable<IAssetType> PurchasedAssetTypes
+        {
+            get
+            {
+                List<IAssetType> types = new List<IAssetType>();
+                foreach (Dictionary<string, object> row in Store.Select(Schema.ByType(typeof(IAssetType)), new Filter[0]))
+                {
+                    if (!Purchases.Has((int)row["AssetType"])) continue;
+                    IAssetType type = Store.New<IAssetType>();
+                    type.AssetType = (int)row["AssetType"];
+                    ((IComponent)type).LoadByKey();
+                    types.Add(type);
+                }
+                return types;
+            }
+        }
+    }
+
+    /// <summary>An asset type: what its record says of its inspections and whether it is a system type.</summary>
+    public class AssetTypeComponent : ComponentBase
+    {
+        public bool IsSystemType()
+        {
+            return Converter.CastToString(Record("SystemType")) == "True";
+        }
+
+        public string GetInspectionAccessPath()
+        {
+            return Converter.CastToString(Record("InspectionAccessPath"));
+        }
+
+        private object Record(string column)
+        {
+            Dictionary<string, object> row = Store.Find("AssetType", "AssetType", KeyValue);
+            return row != null && row.ContainsKey(column) ? row[column] : null;
+        }
+    }
+
+    /// <summary>An asset: its ID as shown, with the building floor and room or the roadway stretch.</summary>
+    public class AssetComponent : ComponentBase
+    {
+        public string FormattedAssetId { get { return GetFormattedAssetID(); } }
+
+        public string GetFormattedAssetID()
+        {
+            return Converter.CastToString(Get("ID", typeof(string)));
+        }
+
+        public string GetFormattedAssetID(string floorId, string roomId)
+        {
+            return string.Join("-", new[] { GetFormattedAssetID(), floorId, roomId }.Where(s => s.Length > 0));
+        }
+
+        public string GetFormattedAssetID(double fromFeet, double toFeet)
+        {
+            return GetFormattedAssetID() + " (" + fromFeet + " - " + toFeet + " ft)";
+        }
+    }
+
+    /// <summary>A group inspection: whether it has costs, and deleting it with its inspections detached or closed.</summary>
+    public class GroupInspectionComponent : ComponentBase
+    {
+        private static readonly string[] costTables =
+        {
+            "GroupInspectionLaborCost", "GroupInspectionVehicleCost", "GroupInspectionPlantEquipmentCost", "GroupInspectionFleetEquipmentCost",
+            "GroupInspectionContractorCost", "GroupInspectionToolCost", "GroupInspectionExtraItemCost"
+        };
+
+        private Filter OfThisGroup { get { return new Filter("GroupInspection.GroupInspectionKey", ComparisonOperator.Equals, KeyValue); } }
+
+        private TableDef Inspections
+        {
+            get { return Schema.ByMoniker(BaseClassUtil.GetAssetInspectionTableMoniker(Converter.CastToInt(Value("AssetType.AssetType")), "S")); }
+        }
+
+        public bool HasResourceUsage()
+        {
+            return costTables.Any(t => Store.Select(Schema.ByTable(t), new[] { OfThisGroup }).Count > 0);
+        }
+
+        /// <summary>"Detach" takes each inspection out of the group (group 1), "Close" also closes it; then the group is deleted.</summary>
+        public Result Delete(string mode)
+        {
+            TableDef inspections = Inspections;
+            if (inspections != null)
+            {
+                foreach (Dictionary<string, object> row in Store.Select(inspections, new[] { OfThisGroup }))
+                {
+                    row["GroupInspection.GroupInspectionKey"] = 1;
+                    row["GroupInspectionSchedule.GroupInspectionScheduleKey"] = 1;
+                    if (mode == "Close") row["Status"] = "Closed";
+                    Store.Replace(inspections.Table, inspections.Key, row[inspections.Key], row);
+                }
+            }
+            return Delete();
+        }
+    }
+}
