@@ -365,7 +365,7 @@ namespace Welririx.AssetManagement
 
         public static string GetAssetInspectionTypeTableMoniker(int assetType, string source)
         {
-            return Moniker(assetType, "InspectionTypeMoniker");
+            return Moniker(assetType, "InspectionTypeComponentMoniker");
         }
 
         public static string GetAssetInspectionAppletMoniker(int assetType, string source)

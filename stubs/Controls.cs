@@ -23,9 +23,10 @@ using UIControl = System.Web.UI.Control;
 namespace Welririx.UI.Web.Controls
 {
     /// <summary>The base of every page: finds its frame and applet and runs them through the request.</summary>
-    public class Page : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
+    public class Page : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState, IActionControl
     {
         internal Frame Frame;
+        private int generation;
         private RequestScope request;
         private string redirect;
         private readonly List<object> commands = new List<object>();
@@ -54,6 +55,7 @@ namespace Welririx.UI.Web.Controls
                 Frame = null;
                 return null;
             }
+            generation = Frame.Generation;
             if (Request.HttpMethod == "POST") return Request.Form;
             return Frame.ViewState != null ? new NameValueCollection() : mode;
         }
@@ -81,7 +83,8 @@ namespace Welririx.UI.Web.Controls
 
             public override void Save()
             {
-                if (page.Frame != null && page.redirect == null) page.Frame.ViewState = new object[] { ViewState, ControlState };
+                if (page.Frame != null && page.Frame.Generation == page.generation && Desk.Current.Frames.Contains(page.Frame))
+                    page.Frame.ViewState = new object[] { ViewState, ControlState };
             }
         }
 
@@ -178,8 +181,20 @@ namespace Welririx.UI.Web.Controls
             }
             foreach (UIControl c in All().Where(c => BindOf(c) != null)) CopyOut(c);
             foreach (object command in commands) Apply(command);
-            ShowMessages();
             base.OnPreRender(e);
+        }
+
+        /// <summary>Messages go into the page after its state is saved, so they do not shift the saved controls.</summary>
+        protected override void OnSaveStateComplete(EventArgs e)
+        {
+            base.OnSaveStateComplete(e);
+            if (redirect == null) ShowMessages();
+        }
+
+        public Result Act(string verb, string arg)
+        {
+            if (verb == "answer") Answer(arg);
+            return Result.Success;
         }
 
         protected override void Render(HtmlTextWriter writer)
@@ -361,29 +376,10 @@ namespace Welririx.UI.Web.Controls
                 else top.Controls.Add(new LiteralControl(html));
             }
             desk.Messages.Clear();
-            if (Frame != null && Frame.Question != null) top.Controls.Add(new Question(Frame));
+            if (Frame != null && Frame.Question != null)
+                top.Controls.Add(new LiteralControl(Submit.Html(this, "!answer", "Yes", "Yes", true) + " " + Submit.Html(this, "!answer", "No", "No", true)));
         }
 
-        private class Question : UIControl, IActionControl
-        {
-            private readonly Frame frame;
-
-            public Question(Frame frame)
-            {
-                this.frame = frame;
-                ID = "question";
-            }
-
-            protected override void Render(HtmlTextWriter w)
-            {
-                w.Write(Submit.Html(this, "!answer", "Yes", "Yes", true) + " " + Submit.Html(this, "!answer", "No", "No", true));
-            }
-
-            public Result Act(string verb, string arg)
-            {
-                return Result.Success;
-            }
-        }
 
         internal void Answer(string answer)
         {
@@ -430,7 +426,7 @@ namespace Welririx.UI.Web.Controls
     }
 
     /// <summary>The host of views that have no page of their own: user controls and stand-in views built in code.</summary>
-    public class ViewHost : Page, IActionControl
+    public class ViewHost : Page
     {
         internal override void BuildView()
         {
@@ -448,11 +444,6 @@ namespace Welririx.UI.Web.Controls
             }
         }
 
-        public Result Act(string verb, string arg)
-        {
-            if (verb == "answer") Answer(arg);
-            return Result.Success;
-        }
     }
 
     /// <summary>A stand-in applet whose view is built in code rather than read from a user control.</summary>

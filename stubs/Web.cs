@@ -122,6 +122,7 @@ namespace Welririx.UI.Web
         internal readonly Dictionary<string, VisualApplet> Hosted = new Dictionary<string, VisualApplet>();
         internal readonly List<Action> Pending = new List<Action>();
         internal EventDelegate Question;
+        internal int Generation;
 
         internal string Url
         {
@@ -135,6 +136,7 @@ namespace Welririx.UI.Web
         internal void Show(string view)
         {
             View = view;
+            Generation++;
             Shown = false;
             ViewState = null;
             Containers.Clear();

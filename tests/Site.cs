@@ -212,8 +212,7 @@ namespace Welririx.AssetManagement.Tests
         /// <summary>Ticks the rows of a grid with these keys (and no others).</summary>
         public Browser Tick(string grid, params object[] keys)
         {
-            string name = checks.Keys.FirstOrDefault(k => k.EndsWith(grid + "$sel")) ?? fields.Keys.Select(k => k).FirstOrDefault() ;
-            name = checks.Keys.First(k => k.EndsWith(grid + "$sel"));
+            string name = checks.Keys.First(k => k.EndsWith(grid + "$sel"));
             checks[name] = keys.Select(k => k.ToString()).ToList();
             return this;
         }
@@ -237,10 +236,10 @@ namespace Welririx.AssetManagement.Tests
 
         private Browser Post(string button, string target)
         {
+            if (target != null) fields["__EVENTTARGET"] = target;
             List<string> pairs = fields.Select(f => Pair(f.Key, f.Value)).ToList();
             pairs.AddRange(checks.SelectMany(c => c.Value.Select(v => Pair(c.Key, v))));
             if (button != null) pairs.Add(Pair(button, "x"));
-            if (target != null) pairs.Add(Pair("__EVENTTARGET", target));
             return Request("POST", Url, string.Join("&", pairs));
         }
 
@@ -252,7 +251,13 @@ namespace Welririx.AssetManagement.Tests
         /// <summary>The text of the page without its tags.</summary>
         public string Text
         {
-            get { return HttpUtility.HtmlDecode(Regex.Replace(Html, "<[^>]*>", " ")); }
+            get { return Regex.Replace(HttpUtility.HtmlDecode(Regex.Replace(Html, "<[^>]*>", " ")), "\\s+", " "); }
+        }
+
+        /// <summary>The tag of the input or select whose name ends with id.</summary>
+        public string Tag(string id)
+        {
+            return Regex.Match(Html, "<(input|select) [^>]*name=\"[^\"]*\\$?" + Regex.Escape(id) + "\"[^>]*>").Value;
         }
 
         /// <summary>The keys (check-box values) of the rows a grid shows.</summary>
