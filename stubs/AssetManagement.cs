@@ -586,4 +586,22 @@ namespace Welririx.AssetManagement
             return Delete();
         }
     }
+
+    /// <summary>
+    /// The registry's asset search, limited to the asset type it is given (all types when none);
+    /// hands back the grid of the chosen assets, whose key column is bound to "Asset.AssetKey".
+    /// </summary>
+    public class AssetLookupApplet : StandInSearchApplet
+    {
+        public Result InitView(bool modal, bool multiple, string assetTypes)
+        {
+            Table = "Asset";
+            KeyBind = "AssetKey";
+            Fields = new[] { "Asset.ID", "Asset.Description" };
+            Shown = new[] { "Asset.AssetKey", "Asset.ID", "Asset.Description", "Asset.AssetType.FullDisplayName" };
+            if (Converter.CastToInt(assetTypes) > 1)
+                Fixed.Add(new Filter("AssetType.AssetType", ComparisonOperator.Equals, Converter.CastToInt(assetTypes)));
+            return Open();
+        }
+    }
 }

@@ -446,7 +446,7 @@ namespace Welririx.Core.Business
             return Items[index].Proxy;
         }
 
-        public Result Add(IComponent component)
+        public Result Add(object component)
         {
             Items.Add(Store.Unwrap(component));
             return Result.Success;
@@ -527,7 +527,7 @@ namespace Welririx.Core.Business
             if (target.IsGenericMethodDefinition) target = target.MakeGenericMethod(method.GetGenericArguments());
             object result = target.Invoke(this, args);
             ComponentBase c = result as ComponentBase;
-            return c != null ? c.Proxy : result;
+            return method.ReturnType == typeof(void) ? null : c != null ? c.Proxy : result;
         }
 
         private static Type Plain(Type t)
