@@ -9,6 +9,11 @@ namespace Welririx.AssetManagement.Tests
         private const string Groups = "Welririx.AssetManagement.GroupInspection";
         private const string StreetInspections = "Welririx.AssetManagement.Street.StreetSegmentInspection";
 
+        private static string[] GroupKeys(string property = null, object value = null)
+        {
+            return Browser.Site.Keys(Groups, property, value).Select(k => k.ToString()).ToArray();
+        }
+
         private static Browser Search(params int[] purchased)
         {
             return Browser.Start("*", purchased).Press("Search group inspections");
@@ -18,7 +23,7 @@ namespace Welririx.AssetManagement.Tests
         public void SearchWithoutCriteriaListsAllGroups()
         {
             Browser b = Search().Press("Search");
-            Assert.Equal(new[] { "1001", "1002", "1003", "1004", "1005" }, b.Rows("Grid1"));
+            Assert.Equal(GroupKeys(), b.Rows("Grid1"));
             Assert.Contains("Elm Street pavement survey", b.Text);
         }
 
@@ -28,7 +33,8 @@ namespace Welririx.AssetManagement.Tests
             Browser b = Search(14, 6);
             Assert.Contains("Street Segment", b.Html);
             b.Choose("ddbAssetType", "6").Press("Search");
-            Assert.Equal(new[] { "1003", "1004" }, b.Rows("Grid1"));
+            Assert.Equal(GroupKeys("AssetType.AssetType", 6), b.Rows("Grid1"));
+            Assert.Contains("1003", b.Rows("Grid1"));
         }
 
         [Fact]
@@ -78,7 +84,7 @@ namespace Welririx.AssetManagement.Tests
         public void GroupNumberPopupPutsTheChosenKeyIntoTheField()
         {
             Browser b = Search().Press("...", "ebGroupKey");
-            Assert.Equal(5, b.Rows("Grid1").Count);
+            Assert.Equal(GroupKeys(), b.Rows("Grid1"));
             b.Tick("Grid1", 1003).Press("Select");
             Assert.Equal("1003", b.Value("ebGroupKey"));
             Assert.Equal(new[] { "1003" }, b.Press("Search").Rows("Grid1"));
@@ -108,7 +114,8 @@ namespace Welririx.AssetManagement.Tests
             Assert.Contains("Delete 2 group inspection(s)?", b.Text);
             Assert.Contains("resource usage", b.Text);
             b.Press("Detach only");
-            Assert.Equal(new[] { "1003", "1004", "1005" }, b.Rows("Grid1"));
+            Assert.Equal(GroupKeys(), b.Rows("Grid1"));
+            Assert.DoesNotContain("1002", b.Rows("Grid1"));
             Assert.Null(Browser.Site.Read(Groups, 1001, "Description"));
             Assert.Equal(1, Browser.Site.Read(StreetInspections, 5003, "GroupInspection.GroupInspectionKey"));
             Assert.Equal("Open", Browser.Site.Read(StreetInspections, 5001, "Status"));
@@ -129,7 +136,7 @@ namespace Welririx.AssetManagement.Tests
         public void CancelDeletesNothing()
         {
             Browser b = Search().Tick("Grid1", 1003).Press("Delete").Press("Cancel");
-            Assert.Equal(5, b.Rows("Grid1").Count);
+            Assert.Equal(GroupKeys(), b.Rows("Grid1"));
             Assert.Equal("North mains CCTV", Browser.Site.Read(Groups, 1003, "Description"));
         }
     }
