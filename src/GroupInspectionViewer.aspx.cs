@@ -46,7 +46,7 @@ namespace Welririx.AssetManagement
 		/// </summary>
 		private void InitializeComponent()
 		{    
-            base.Applet = "GroupProjectViewerApplet";
+            base.Applet = "GroupInspectionViewerApplet";
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 	}

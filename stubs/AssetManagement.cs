@@ -551,10 +551,16 @@ namespace Welririx.AssetManagement
     /// <summary>A group inspection: whether it has costs, and deleting it with its inspections detached or closed.</summary>
     public class GroupInspectionComponent : ComponentBase
     {
-        private static readonly string[] costTables =
+        /// <summary>Each cost table with its summary letter, type name, item and usage.</summary>
+        private static readonly string[][] costTables =
         {
-            "GroupInspectionLaborCost", "GroupInspectionVehicleCost", "GroupInspectionPlantEquipmentCost", "GroupInspectionFleetEquipmentCost",
-            "GroupInspectionContractorCost", "GroupInspectionToolCost", "GroupInspectionExtraItemCost"
+            new[] { "GroupInspectionLaborCost", "L", "Labor", "Employee.EmployeeID", "HoursWorked" },
+            new[] { "GroupInspectionVehicleCost", "V", "Vehicle", "Vehicle.ID", "QuantityUsed" },
+            new[] { "GroupInspectionPlantEquipmentCost", "P", "Plant Equipment", "EquipmentUnit.ID", "QuantityUsed" },
+            new[] { "GroupInspectionFleetEquipmentCost", "F", "Fleet Equipment", "EquipmentUnit.ID", "QuantityUsed" },
+            new[] { "GroupInspectionContractorCost", "C", "Professional", "ContractorContact.ContractorId", "Usage" },
+            new[] { "GroupInspectionToolCost", "T", "Tool", "Tool.Code", "QuantityUsed" },
+            new[] { "GroupInspectionExtraItemCost", "X", "Extra Item", "ExtraItem.Code", "QuantityUsed" }
         };
 
         private Filter OfThisGroup { get { return new Filter("GroupInspection.GroupInspectionKey", ComparisonOperator.Equals, KeyValue); } }
@@ -566,7 +572,25 @@ namespace Welririx.AssetManagement
 
         public bool HasResourceUsage()
         {
-            return costTables.Any(t => Store.Select(Schema.ByTable(t), new[] { OfThisGroup }).Count > 0);
+            return costTables.Any(t => Store.Select(Schema.ByTable(t[0]), new[] { OfThisGroup }).Count > 0);
+        }
+
+        /// <summary>One row per cost of the group: type, item, usage, cost and the ordinal (letter and cost key, e.g. "L12").</summary>
+        public Result SummarizeInspectionCosts(out DataTable table)
+        {
+            table = new DataTable();
+            foreach (string column in new[] { "gcSummaryUsageType", "gcSummaryItem", "gcSummaryUsage", "gcSummaryCost", "gcSummaryOrdinal" })
+                table.Columns.Add(column);
+            foreach (string[] cost in costTables)
+            {
+                TableDef def = Schema.ByTable(cost[0]);
+                foreach (Dictionary<string, object> row in Store.Select(def, new[] { OfThisGroup }))
+                {
+                    table.Rows.Add(cost[2], Store.RowValue(def, row, cost[3]), Store.RowValue(def, row, cost[4]),
+                        Store.RowValue(def, row, "TotalCost"), cost[1] + row[def.Key]);
+                }
+            }
+            return Result.Success;
         }
 
         /// <summary>"Detach" takes each inspection out of the group (group 1), "Close" also closes it; then the group is deleted.</summary>
@@ -602,6 +626,76 @@ namespace Welririx.AssetManagement
             if (Converter.CastToInt(assetTypes) > 1)
                 Fixed.Add(new Filter("AssetType.AssetType", ComparisonOperator.Equals, Converter.CastToInt(assetTypes)));
             return Open();
+        }
+    }
+
+    /// <summary>
+    /// The registry's bulk update of inspections: shows the inspections it is given, writes the scheduled
+    /// date and the assigned employee the user enters into each, and hands back how many it updated.
+    /// </summary>
+    public class BulkUpdateInspectionApplet : Welririx.UI.Web.VisualApplet, ICodeView
+    {
+        public Result InitView(IComponentCollection inspections, int assetType)
+        {
+            CompList.Add(inspections, "Inspections");
+            return OpenModalWindow("code:" + GetType().Name, 0, 0, null);
+        }
+
+        void ICodeView.BuildView(System.Web.UI.Control form)
+        {
+            form.Controls.Add(new System.Web.UI.LiteralControl("<h1>Update inspections</h1><p><label>Scheduled</label> "));
+            form.Controls.Add(new EditBox { ID = "ebSchedDate" });
+            form.Controls.Add(new System.Web.UI.LiteralControl("</p><p><label>Assigned to</label> "));
+            form.Controls.Add(new EditBox { ID = "ebAssigned" });
+            form.Controls.Add(new System.Web.UI.LiteralControl("</p>"));
+            Grid grid = new Grid { ID = "gInspections", Bind = "Inspections" };
+            foreach (string bind in new[] { "InspectionNumber", "Asset.ID", "ScheduledDateTime", "AssignedTo.EmployeeID" })
+                grid.Controls.Add(new GridColumn { Bind = bind, HeaderText = bind });
+            form.Controls.Add(grid);
+            form.Controls.Add(new Button { ID = "btnUpdate", Text = "Update", Rule = "UpdateInspections" });
+            form.Controls.Add(new Button { ID = "btnCancel", Text = "Cancel", Rule = "CancelUpdate" });
+        }
+
+        public Result UpdateInspections()
+        {
+            string date = (string)GetControlValue("ebSchedDate"), assigned = (string)GetControlValue("ebAssigned");
+            int count = 0;
+            foreach (IComponent inspection in (IComponentCollection)CompList.GetByID("Inspections"))
+            {
+                if (date.Trim().Length > 0) inspection.SetProperty("ScheduledDateTime", date);
+                if (assigned.Trim().Length > 0) inspection.SetProperty("AssignedTo.EmployeeID", assigned);
+                if (inspection.Update().IsSuccess) count++;
+            }
+            return Close(true, new object[] { count });
+        }
+
+        public Result CancelUpdate()
+        {
+            return CloseView(false);
+        }
+    }
+
+    /// <summary>The registry's inspection window: the values of one inspection, found by its number in the asset types' inspection tables, read-only.</summary>
+    public class InspectionApplet : Welririx.UI.Web.VisualApplet, ICodeView
+    {
+        private Dictionary<string, object> record;
+
+        public Result InitView(object inspectionNumber)
+        {
+            foreach (Dictionary<string, object> type in Store.Select(Schema.ByType(typeof(IAssetType)), new Filter[0]))
+            {
+                TableDef def = Schema.ByMoniker(Converter.CastToString(type["InspectionMoniker"]));
+                record = def == null ? null : Store.Find(def.Table, def.Key, inspectionNumber);
+                if (record != null) return SetViewPage("code:" + GetType().Name);
+            }
+            return Result.NoDataFound;
+        }
+
+        void ICodeView.BuildView(System.Web.UI.Control form)
+        {
+            form.Controls.Add(new NavigationBar { ID = "navBar" });
+            foreach (KeyValuePair<string, object> value in record)
+                form.Controls.Add(new System.Web.UI.LiteralControl("<p>" + System.Web.HttpUtility.HtmlEncode(value.Key + ": " + Converter.CastToString(value.Value)) + "</p>"));
         }
     }
 }
