@@ -120,8 +120,8 @@ namespace Welririx.AssetManagement {
 
           string moniker = BaseClassUtil.GetAssetInspectionTableMoniker(itinerary.AssetType.AssetType, itinerary.InspectionSource.ToString());
 
-          // The collection is registered as "Inspections". LoadInspectionsGrid fetches it by that
-          // id rather than creating a new one.
+          // The collection is registered as "Inspections". LoadInspectionsGrid registers it again
+          // for the asset type of the group it shows.
           CompList.Add(NewComponent(moniker + @"Collection"), "Inspections");
 
           r = OpenWindow(PageUrl, 900, 636);
@@ -573,6 +573,7 @@ namespace Welririx.AssetManagement {
 
       if (inspBaseMoniker != null && inspBaseMoniker.Length > 0)
       {
+        CompList.Add(NewComponent(inspBaseMoniker + @"Collection"), "Inspections");
         IComponentCollection inspections = (IComponentCollection) CompList.GetByID("Inspections");
 
         inspections.SetProperty("GroupInspection", itinerary.GroupInspectionKey);

@@ -57,7 +57,9 @@ namespace Welririx.AssetManagement.Tests
             Assert.Equal("1002", b.Value("ebGroupKey"));
             Assert.Equal("Crack survey", b.Value("ebInspType"));
             Assert.Equal(Members(1002), b.Rows("gInspection"));
-            b.Press("Previous");
+            Assert.Equal(new[] { "6001", "6002" }, b.Press("Next").Rows("gInspection"));
+            Assert.Equal("CCTV survey", b.Value("ebInspType"));
+            b.Press("Previous").Press("Previous");
             Assert.Equal("Elm Street pavement survey", b.Value("ebDescription"));
             Assert.Equal(Members(1001), b.Rows("gInspection"));
         }
