@@ -599,8 +599,13 @@ namespace Welririx.AssetManagement
             KeyBind = "AssetKey";
             Fields = new[] { "Asset.ID", "Asset.Description" };
             Shown = new[] { "Asset.AssetKey", "Asset.ID", "Asset.Description", "Asset.AssetType.FullDisplayName" };
-            if (Converter.CastToInt(assetTypes) > 1)
-                Fixed.Add(new Filter("AssetType.AssetType", ComparisonOperator.Equals, Converter.CastToInt(assetTypes)));
+            int type = Converter.CastToInt(assetTypes);
+            if (type > 1)
+                Fixed.Add(new Filter("AssetType.AssetType", ComparisonOperator.Equals, type));
+            // The columns the callers copy for these types: unit IDs and parallel line, ID2, or the roadway stretch.
+            if (new[] { 81, 21, 31, 28, 41 }.Contains(type)) Shown = Shown.Concat(new[] { "Asset.UnitIDAsset.ID", "Asset.UnitID2Asset.ID", "Asset.ParallelLineNumber" }).ToArray();
+            if (type == 68 || type == 89) Shown = Shown.Concat(new[] { "Asset.ID2" }).ToArray();
+            if (type == 100) Shown = Shown.Concat(new[] { "Asset.fromFt", "Asset.toFt", "Asset.RoadwayFeature" }).ToArray();
             return Open();
         }
     }

@@ -150,7 +150,10 @@ namespace Welririx.Core.Business
             if (column == null) return null;
             string key = column.Substring(name.Length + 1);
             List<TableDef> candidates = Store.Tables.Where(t => t.Key == key).Select(t => Schema.ByTable(t.Name)).Where(d => d != null).ToList();
-            return candidates.Count == 1 ? candidates[0] : candidates.FirstOrDefault(d => d.Table == name);
+            // Several tables with that key: the one named so, else the one of this table's family
+            // (StreetSegmentInspection.InspectionType -> StreetSegmentInspectionType).
+            return candidates.Count == 1 ? candidates[0] : candidates.FirstOrDefault(d => d.Table == name)
+                ?? candidates.FirstOrDefault(d => d.Table.EndsWith(name, StringComparison.Ordinal) && Table.StartsWith(d.Table.Substring(0, d.Table.Length - name.Length), StringComparison.Ordinal));
         }
 
         internal static IEnumerable<Type> Faces(Type face)
@@ -224,7 +227,7 @@ namespace Welririx.Core.Business
             }
             if (Join() && Root.Data.TryGetValue(Prefix + path, out v)) return Store.Convert(v, want ?? TypeOf(path));
             TableDef rel = Def == null ? null : Def.Relation(path, Face);
-            if (rel != null && (want == null || want.IsInterface)) return Child(path).Proxy;
+            if (rel != null && (want == null || want.IsInterface || want == typeof(object))) return Child(path).Proxy;
             return Store.Default(want ?? TypeOf(path));
         }
 

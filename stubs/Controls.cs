@@ -734,7 +734,7 @@ namespace Welririx.UI.Web.Controls
     }
 
     /// <summary>A from / to pair of boxes searching one value.</summary>
-    public class SearchRange : WebControl
+    public class SearchRange : WebControl, INamingContainer
     {
         private readonly EditBox from = new EditBox { ID = "from" };
         private readonly EditBox to = new EditBox { ID = "to" };

@@ -47,6 +47,14 @@ namespace Welririx.AssetManagement.Tests
             return c.LoadByKey().IsNoDataFound ? null : c.GetProperty(property);
         }
 
+        /// <summary>Another user removes a record meanwhile.</summary>
+        public void Remove(string moniker, object key)
+        {
+            IComponent c = Store.New(moniker);
+            c.SetProperty(Schema.ByMoniker(moniker).Key, key);
+            c.Delete();
+        }
+
         /// <summary>The keys of the records of a table whose property has the value.</summary>
         public object[] Keys(string moniker, string property, object value)
         {
@@ -104,6 +112,7 @@ namespace Welririx.AssetManagement.Tests
     {
         private static Host host;
         private string cookie;
+        private bool peek;
         private readonly Dictionary<string, string> fields = new Dictionary<string, string>();
         private readonly Dictionary<string, List<string>> checks = new Dictionary<string, List<string>>();
         public string Url { get; private set; }
@@ -138,11 +147,18 @@ namespace Welririx.AssetManagement.Tests
 
         private Browser Request(string method, string url, string body)
         {
+            bool stop = peek;
+            peek = false;
             for (int hops = 0; hops < 10; hops++)
             {
                 string[] parts = url.Split(new[] { '?' }, 2);
                 string[] r = Site.Run(method, parts[0], parts.Length > 1 ? parts[1] : "", body, cookie);
                 cookie = r[2];
+                if (r[0] == "302" && stop)
+                {
+                    Url = r[1];
+                    return this;
+                }
                 if (r[0] == "302")
                 {
                     url = r[1];
@@ -224,6 +240,13 @@ namespace Welririx.AssetManagement.Tests
                 .FirstOrDefault(m => HttpUtility.HtmlDecode(m.Groups[2].Value) == label && (within == null || HttpUtility.HtmlDecode(m.Groups[1].Value).Contains(within)) && !m.Value.Contains("disabled"));
             Assert.True(button != null, "No button " + label + " on " + Url + "\n" + Html);
             return Post(HttpUtility.HtmlDecode(button.Groups[1].Value), null);
+        }
+
+        /// <summary>Presses a button and only reads the address the site sends the browser to.</summary>
+        public string Peek(string label)
+        {
+            peek = true;
+            return Press(label).Url;
         }
 
         /// <summary>Chooses a value in a drop-down that posts back on change.</summary>
