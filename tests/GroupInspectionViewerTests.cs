@@ -90,10 +90,10 @@ namespace Welririx.AssetManagement.Tests
         public void AttachAddsAnInspectionWithoutGroup()
         {
             Browser b = Open(1001).Press("Add existing");
-            Assert.Equal(new[] { "5006", "5007" }, b.Rows("gLookupInsp"));
-            b.Tick("gLookupInsp", 5007).Press("Select");
-            Assert.Equal(new[] { "5001", "5002", "5007" }, b.Rows("gInspection"));
-            Assert.Equal(new[] { "5001", "5002", "5007" }, Members(1001));
+            Assert.Equal(new[] { "5006" }, b.Rows("gLookupInsp"));
+            b.Tick("gLookupInsp", 5006).Press("Select");
+            Assert.Equal(new[] { "5001", "5002", "5006" }, b.Rows("gInspection"));
+            Assert.Equal(new[] { "5001", "5002", "5006" }, Members(1001));
         }
 
         [Fact]
