@@ -137,7 +137,7 @@ namespace Welririx.AssetManagement.Tests
             Assert.True(added > 1000);
             Assert.Equal(2001, Browser.Site.Read(StreetInspections, added, "Asset.AssetKey"));
             Assert.Equal("E100", Browser.Site.Read(StreetInspections, added, "AssignedTo.EmployeeID"));
-            Assert.StartsWith("/GroupInspectionViewer.aspx?f=", b.Peek("Open in viewer"));
+            Assert.Equal(key.ToString(), b.Press("Open in viewer").Value("ebGroupKey"));
         }
 
         [Fact]

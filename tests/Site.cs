@@ -112,7 +112,6 @@ namespace Welririx.AssetManagement.Tests
     {
         private static Host host;
         private string cookie;
-        private bool peek;
         private readonly Dictionary<string, string> fields = new Dictionary<string, string>();
         private readonly Dictionary<string, List<string>> checks = new Dictionary<string, List<string>>();
         public string Url { get; private set; }
@@ -147,18 +146,11 @@ namespace Welririx.AssetManagement.Tests
 
         private Browser Request(string method, string url, string body)
         {
-            bool stop = peek;
-            peek = false;
             for (int hops = 0; hops < 10; hops++)
             {
                 string[] parts = url.Split(new[] { '?' }, 2);
                 string[] r = Site.Run(method, parts[0], parts.Length > 1 ? parts[1] : "", body, cookie);
                 cookie = r[2];
-                if (r[0] == "302" && stop)
-                {
-                    Url = r[1];
-                    return this;
-                }
                 if (r[0] == "302")
                 {
                     url = r[1];
@@ -240,13 +232,6 @@ namespace Welririx.AssetManagement.Tests
                 .FirstOrDefault(m => HttpUtility.HtmlDecode(m.Groups[2].Value) == label && (within == null || HttpUtility.HtmlDecode(m.Groups[1].Value).Contains(within)) && !m.Value.Contains("disabled"));
             Assert.True(button != null, "No button " + label + " on " + Url + "\n" + Html);
             return Post(HttpUtility.HtmlDecode(button.Groups[1].Value), null);
-        }
-
-        /// <summary>Presses a button and only reads the address the site sends the browser to.</summary>
-        public string Peek(string label)
-        {
-            peek = true;
-            return Press(label).Url;
         }
 
         /// <summary>Chooses a value in a drop-down that posts back on change.</summary>
