@@ -186,6 +186,7 @@ namespace Welririx.AssetManagement
 				{
 					result = AddDropdownItems(cbox);
 				}
+				result += LoadCurrentUsagesGrid();
 			}
 
 			return result;

@@ -564,6 +564,23 @@ namespace Welririx.AssetManagement
             get { return Schema.ByMoniker(BaseClassUtil.GetAssetInspectionTableMoniker(Converter.CastToInt(Value("AssetType.AssetType")), "S")); }
         }
 
+        public IGroupInspectionLaborCostCollection GroupInspLaborCosts { get { return Costs<IGroupInspectionLaborCostCollection>(); } }
+        public IGroupInspectionVehicleCostCollection GroupInspVehicleCosts { get { return Costs<IGroupInspectionVehicleCostCollection>(); } }
+        public IGroupInspectionPlantEquipmentCostCollection GroupInspPlantEquipmentCosts { get { return Costs<IGroupInspectionPlantEquipmentCostCollection>(); } }
+        public IGroupInspectionFleetEquipmentCostCollection GroupInspFleetEquipmentCosts { get { return Costs<IGroupInspectionFleetEquipmentCostCollection>(); } }
+        public IGroupInspectionContractorCostCollection GroupInspContractorCosts { get { return Costs<IGroupInspectionContractorCostCollection>(); } }
+        public IGroupInspectionToolCostCollection GroupInspToolCosts { get { return Costs<IGroupInspectionToolCostCollection>(); } }
+        public IGroupInspectionExtraItemCostCollection GroupInspExtraItemCosts { get { return Costs<IGroupInspectionExtraItemCostCollection>(); } }
+
+        /// <summary>The group's costs of one kind: the cost table's records of this group, reloaded with the same filter.</summary>
+        private T Costs<T>()
+        {
+            ComponentBase costs = Store.Create(Schema.ByType(typeof(T)), typeof(T), true);
+            costs.Set("GroupInspection", KeyValue);
+            costs.Load(null);
+            return (T)costs.Proxy;
+        }
+
         public bool HasResourceUsage()
         {
             return costTables.Any(t => Store.Select(Schema.ByTable(t), new[] { OfThisGroup }).Count > 0);
@@ -584,6 +601,29 @@ namespace Welririx.AssetManagement
                 }
             }
             return Delete();
+        }
+    }
+
+    /// <summary>A labour cost of a group inspection: its hours, checked against the days they are charged to.</summary>
+    public class GroupInspectionLaborCostComponent : ComponentBase
+    {
+        /// <summary>The hours of one day of a charge: that day's share of the hours worked.</summary>
+        public Result CalculateHoursWorked(double hoursWorked, double days, double percentageHours, ref double hoursRegular)
+        {
+            hoursRegular = hoursWorked * percentageHours;
+            return Fits(hoursRegular, 1);
+        }
+
+        /// <summary>The hours of a cost over all the days of its charge range.</summary>
+        public Result CalculateHoursWorked(double hoursWorked, int days, int percentageHours, ref double hoursRegular)
+        {
+            hoursRegular = hoursWorked * percentageHours;
+            return Fits(hoursRegular, days);
+        }
+
+        private static Result Fits(double hours, double days)
+        {
+            return hours < 0 || hours > 24 * days ? Result.Error("The hours worked do not fit in the days charged.") : Result.Success;
         }
     }
 

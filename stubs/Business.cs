@@ -329,6 +329,7 @@ namespace Welririx.Core.Business
             return own;
         }
 
+        /// <summary>Puts a record's values in; a nested component's values are joined, all but its key (the parent's own value).</summary>
         private void Fill(Dictionary<string, object> row)
         {
             foreach (string k in Root.Data.Keys.Where(k => k.StartsWith(Prefix, StringComparison.Ordinal)).ToList())
@@ -340,7 +341,7 @@ namespace Welririx.Core.Business
             foreach (KeyValuePair<string, object> c in row)
             {
                 Root.Data[Prefix + c.Key] = c.Value;
-                if (Root != this) Root.Joined.Add(Prefix + c.Key);
+                if (Root != this && (Def == null || c.Key != Def.Key)) Root.Joined.Add(Prefix + c.Key);
             }
         }
         #endregion

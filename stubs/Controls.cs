@@ -610,6 +610,26 @@ namespace Welririx.UI.Web.Controls
     public class UserControlContainer : Panel
     {
         public string Moniker { get; set; }
+
+        /// <summary>The child applet the container hosts (e.g. a budget-number field), started with Bind; one per frame.</summary>
+        public string Applet { get; set; }
+        public string Bind { get; set; }
+
+        /// <summary>The hosted child builds its controls into the container on every request.</summary>
+        protected override void OnInit(EventArgs e)
+        {
+            base.OnInit(e);
+            Frame frame = ((Page)Page).Frame;
+            if (string.IsNullOrEmpty(Applet) || frame == null) return;
+            VisualApplet child;
+            if (!frame.Hosted.TryGetValue(Ui.Decorated(this), out child))
+            {
+                frame.Hosted[Ui.Decorated(this)] = child = VisualApplet.Create(Applet);
+                child.Parent = frame.Applet;
+                child.Start(new object[] { Bind });
+            }
+            ((ICodeView)child).BuildView(this);
+        }
     }
 
     /// <summary>The navigation of a window: Close; next and previous on an info viewer.</summary>

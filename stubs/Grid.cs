@@ -302,9 +302,12 @@ namespace Welririx.UI.Web.Controls
             return edits.TryGetValue(column, out v) ? v : fallback;
         }
 
+        /// <summary>A deleted row leaves a grid that shows a table.</summary>
         internal void Delete(object key)
         {
             DeletedKeys = new ArrayList { key };
+            if (table == null) return;
+            foreach (DataRow r in table.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted && Store.Same(r[keyBind ?? table.Columns[0].ColumnName], key)).ToList()) r.Delete();
         }
 
         internal void Edit(object key)

@@ -1,9 +1,17 @@
 // Stand-in for the Resources and ResourcesManager modules (namespaces Welririx.Resources and
-// Welririx.ResourcesManager.Scheduling): employees, budget numbers, contractors and usage groups.
+// Welririx.ResourcesManager.Scheduling): employees, budget numbers, contractors and usage groups, the
+// popups that pick them and the budget-number field a page hosts.
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Search;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using UIControl = System.Web.UI.Control;
 
 namespace Welririx.Resources
 {
@@ -29,6 +37,97 @@ namespace Welririx.Resources
         string EmployeeID { get; set; }
         DateTime ExpireDate { get; }
         Result LoadByID();
+    }
+
+    /// <summary>The budget numbers, searched by code from the field's value; hands back the grid of the chosen one.</summary>
+    public class BudgetNumberPopupApplet : StandInSearchApplet
+    {
+        public Result InitView(object code)
+        {
+            Table = "BudgetNumber";
+            Fields = new[] { "Code" };
+            Shown = new[] { "Code", "Description" };
+            Prefill["Code"] = Converter.CastToString(code);
+            return Open();
+        }
+    }
+
+    /// <summary>The employees who hold a job class; the caller takes the chosen row's first cell (the employee ID).</summary>
+    public class EmployeeByJobClassPopupApplet : StandInSearchApplet
+    {
+        public Result InitView(string jobClass)
+        {
+            Table = "Employee";
+            Fields = new[] { "EmployeeID", "Name" };
+            Shown = new[] { "EmployeeID", "Name" };
+            Fixed.Add(new Filter("EmployeeID", ComparisonOperator.In, EmployeeJobClasses.Of("JobClassification.Code", jobClass, "Employee.EmployeeID")));
+            return Open();
+        }
+    }
+
+    /// <summary>The job classes an employee holds, handed back as the grid of the chosen one (column Code).</summary>
+    public class JobClassForEmployeePopupApplet : StandInSearchApplet
+    {
+        public Result InitView(string employeeId)
+        {
+            Table = "JobClassification";
+            KeyBind = "Code";
+            Shown = new[] { "Code", "Description" };
+            Fixed.Add(new Filter("Code", ComparisonOperator.In, EmployeeJobClasses.Of("Employee.EmployeeID", employeeId, "JobClassification.Code")));
+            return Open();
+        }
+    }
+
+    /// <summary>Which employee holds which job class (table EmployeeJobClass).</summary>
+    internal static class EmployeeJobClasses
+    {
+        internal static List<object> Of(string path, object value, string wanted)
+        {
+            return Store.Select(Schema.ByTable("EmployeeJobClass"), new[] { new Filter(path, ComparisonOperator.Equals, value) }).Select(r => r[wanted]).ToList();
+        }
+    }
+
+    /// <summary>
+    /// The budget-number field hosted in a container of a page (UserControlContainer Applet, Bind = the page
+    /// applet's budget-number component, e.g. "persist.SourceBudgetKey"): a box for its code with the page's
+    /// BudgetPopup; checking it loads the budget number of that code into the component.
+    /// </summary>
+    public class BudgetNumberControlApplet : VisualApplet, ICodeView
+    {
+        private string bind;
+
+        public Result InitView(string bind)
+        {
+            this.bind = bind;
+            return Result.Success;
+        }
+
+        void ICodeView.BuildView(UIControl container)
+        {
+            container.Controls.Add(new EditBox { ID = container.ID + "_ebBudgetNumber", Bind = bind + ".Code", Popup = "BudgetPopup" });
+        }
+
+        private IComponent Budget
+        {
+            get { return (IComponent)Parent.Components.GetByID(bind.Substring(0, bind.IndexOf('.'))).GetProperty(bind.Substring(bind.IndexOf('.') + 1)); }
+        }
+
+        internal override Result Validate()
+        {
+            IComponent budget = Budget;
+            string code = Converter.CastToString(budget.GetProperty("Code")).Trim();
+            if (code.Length == 0) return budget.Clear();
+            IBudgetNumber found = Store.New<IBudgetNumber>();
+            found.Code = code;
+            if (found.Load().IsNoDataFound) return Result.Error("There is no budget number " + code + ".");
+            budget.SetProperty("BudgetNumberKey", found.BudgetNumberKey);
+            return Result.Success;
+        }
+
+        public Result ClearBudgetNumber()
+        {
+            return Budget.Clear();
+        }
     }
 }
 

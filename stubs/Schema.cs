@@ -37,7 +37,7 @@ namespace Welririx.Core.Business
             Def(null, typeof(IAssetList), null, typeof(AssetListComponent)),
             Def(null, typeof(IAssetTypeCollection), null, typeof(AssetTypeCollectionComponent)),
             Def("Welririx.AssetManagement.UnitType", typeof(IUnitType)),
-            Def("Welririx.AssetManagement.GroupInspectionLaborCost", typeof(IGroupInspectionLaborCost), typeof(IGroupInspectionLaborCostCollection), null, typeof(ILaborCost)),
+            Def("Welririx.AssetManagement.GroupInspectionLaborCost", typeof(IGroupInspectionLaborCost), typeof(IGroupInspectionLaborCostCollection), typeof(GroupInspectionLaborCostComponent), typeof(ILaborCost)),
             Def("Welririx.AssetManagement.GroupInspectionVehicleCost", typeof(IGroupInspectionVehicleCost), typeof(IGroupInspectionVehicleCostCollection)),
             Def("Welririx.AssetManagement.GroupInspectionPlantEquipmentCost", typeof(IGroupInspectionPlantEquipmentCost), typeof(IGroupInspectionPlantEquipmentCostCollection)),
             Def("Welririx.AssetManagement.GroupInspectionFleetEquipmentCost", typeof(IGroupInspectionFleetEquipmentCost), typeof(IGroupInspectionFleetEquipmentCostCollection)),

@@ -514,7 +514,6 @@ namespace Welririx.UI.Web
         /// <summary>The stand-in search popup over a table, for a field that has no popup of its own.</summary>
         protected void SystemPopupSearch(string moniker, string bind)
         {
-            SaveStateValue("Welririx.PopupSource", VContext.SourceID);
             CallChildApplet(typeof(Welririx.Search.SystemSearchApplet).FullName, SystemPopupClosed, moniker, bind);
         }
 
@@ -531,7 +530,7 @@ namespace Welririx.UI.Web
         {
             GridState gs = args.Length > 0 ? args[0] as GridState : null;
             if (gs == null || gs.SelectedRows.Count == 0) return Result.Success;
-            return SetControlValue((string)GetStateValue("Welririx.PopupSource"), gs.SelectedRows[0].Cells.First.Value);
+            return SetControlValue(VContext.SourceID, gs.SelectedRows[0].Cells.First.Value);
         }
 
         public Result Execute(string rule)
@@ -619,7 +618,17 @@ namespace Welririx.UI.Web
             return Page == null || Page.Validate(RequestScope.Current);
         }
 
+        /// <summary>Checks the child applets hosted in the containers of this applet's view.</summary>
         protected Result ValidateChildApplets()
+        {
+            Result r = Result.Success;
+            Frame f = Desk.Current.TopOf(this);
+            if (f != null) foreach (VisualApplet child in f.Hosted.Values) r += child.Validate();
+            return r;
+        }
+
+        /// <summary>What a hosted child applet checks before the applet hosting it saves.</summary>
+        internal virtual Result Validate()
         {
             return Result.Success;
         }

@@ -1,0 +1,166 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace Welririx.AssetManagement.Tests
+{
+    /// <summary>Recording resource costs of a group inspection (GroupInspCostsAddApplet): labour, job classes, extra items, tools.</summary>
+    public class GroupInspCostsTests
+    {
+        private static Browser Open(string access = "*")
+        {
+            return Browser.Start(access).Set("ebKey", "1002").Press("Add costs");
+        }
+
+        private static object[] Costs(string type)
+        {
+            return Browser.Site.Keys("Welririx.AssetManagement.GroupInspection" + type + "Cost", "GroupInspection", 1002);
+        }
+
+        private static object Read(string type, object key, string property)
+        {
+            return Browser.Site.Read("Welririx.AssetManagement.GroupInspection" + type + "Cost", key, property);
+        }
+
+        private static bool AddDisabled(Browser b)
+        {
+            return b.Html.Contains("RuleAddResource|\" value=\"Add\" disabled");
+        }
+
+        private static Browser Charge(Browser b, string from, string to = "")
+        {
+            return b.Set("editboxChargeFrom", from).Set("editboxChargeTo", to);
+        }
+
+        private static Browser Labour(Browser b, string employee, string from, string to = "")
+        {
+            return Charge(b.Set("editboxEmployee", employee).Set("editboxPayType", "REG").Set("editboxHoursWorked", "8"), from, to).Press("Add");
+        }
+
+        [Fact]
+        public void WindowOffersTheCostTypesTheUserMayUse()
+        {
+            Browser b = Open("*;!43198");
+            Assert.DoesNotContain("value=\"Labor\"", b.Html);
+            Assert.Contains("Labor by job class", b.Text);
+            Assert.False(AddDisabled(b));
+            Assert.Equal(new[] { "L7001" }, b.Rows("gridResourceUsage"));
+            Assert.Contains("editboxTool", b.Choose("DropDownBoxCostType", "Tool").Html);
+            Assert.True(AddDisabled(Browser.Start("").Set("ebKey", "1002").Press("Add costs")));
+        }
+
+        [Fact]
+        public void LabourOfAnEmployeeGivesARowADay()
+        {
+            Browser b = Labour(Open(), "E100", "2026-11-10");
+            object added = Costs("Labor").Single(k => (int)k != 7001);
+            Assert.Equal(new[] { "7001", added.ToString() }, b.Rows("gridLaborUsage"));
+            Assert.Equal(8.0, Read("Labor", added, "HoursWorked"));
+            Assert.Equal("REG", Read("Labor", added, "PayType.Code"));
+            Labour(b, "E100", "2026-11-11", "2026-11-13");
+            Assert.Equal(5, Costs("Labor").Length);
+            Assert.Equal(new DateTime(2026, 11, 13), ((DateTime)Read("Labor", Costs("Labor").Max(), "ChargeDateTime")).Date);
+        }
+
+        [Fact]
+        public void LabourNeedsAValidEmployeeOrJobClassAndAChargeInOrder()
+        {
+            Browser b = Labour(Open(), "", "2026-11-10");
+            Assert.Contains("Enter an employee or a job class.", b.Text);
+            Assert.Contains("Employee E999 does not exist.", Labour(b, "E999", "2026-11-10").Text);
+            Assert.Contains("Employee E102 expires before the end of the charge.", Labour(b, "E102", "2026-11-10").Text);
+            Assert.Contains("The charge end date is before the charge start date.", Labour(b, "E100", "2026-11-10", "2026-11-09").Text);
+            Assert.Single(Costs("Labor"));
+        }
+
+        [Fact]
+        public void LabourOfAJobClass()
+        {
+            Browser b = Open().Choose("DropDownBoxCostType", "LaborJobClass");
+            b = Charge(b.Set("editboxJobClassification", "TECH").Set("editboxPayType", "OT").Set("editboxHoursWorked", "6"), "2026-11-10").Press("Add");
+            object added = Costs("Labor").Single(k => (int)k != 7001);
+            Assert.Contains(added.ToString(), b.Rows("gridJobClassUsage"));
+            Assert.Equal("TECH", Read("Labor", added, "JobClassification.Code"));
+            Assert.Equal("", Read("Labor", added, "Employee.EmployeeID"));
+            Assert.Equal("", b.Value("editboxJobClassification"));
+        }
+
+        [Fact]
+        public void ExtraItemCostsItsRateTimesTheQuantity()
+        {
+            Browser b = Open().Choose("DropDownBoxCostType", "ExtraItem");
+            b = Charge(b.Set("editBoxExtraItem", "PAINT").Set("editBoxQuantityUsed", "4"), "2026-11-10").Press("Add");
+            object added = Costs("ExtraItem").Single();
+            Assert.Equal(new[] { added.ToString() }, b.Rows("gridExtraItemUsage"));
+            Assert.Equal(29m, Read("ExtraItem", added, "TotalCost"));
+        }
+
+        [Fact]
+        public void ToolGivesARowADay()
+        {
+            Browser b = Open().Choose("DropDownBoxCostType", "Tool");
+            b = Charge(b.Set("editboxTool", "CAM").Set("editBoxQuantityUsed", "3"), "2026-11-10", "2026-11-12").Press("Add");
+            Assert.Equal(3, b.Rows("gridToolUsage").Count);
+            Assert.All(Costs("Tool"), k => Assert.Equal(12.5m, Read("Tool", k, "TotalCost")));
+        }
+
+        [Fact]
+        public void EmployeeAndJobClassPopupsFillTheLabourFields()
+        {
+            Browser b = Open().Press("...", "editboxEmployee");
+            Assert.Equal(new[] { "E100", "E101", "E102" }, b.Rows("grid"));
+            b = b.Tick("grid", "E101").Press("Select");
+            Assert.Equal("E101", b.Value("editboxEmployee"));
+            b = b.Press("...", "editboxJobClassification");
+            Assert.Equal(new[] { "INSP", "TECH" }, b.Rows("grid"));
+            b = b.Tick("grid", "TECH").Press("Select").Set("editboxEmployee", "").Press("...", "editboxEmployee");
+            Assert.Equal(new[] { "E101" }, b.Rows("grid"));
+            b = b.Press("Cancel").Set("editboxJobClassification", "").Press("...", "editboxJobClassification");
+            Assert.Equal(new[] { "INSP", "TECH" }, b.Rows("grid"));
+        }
+
+        [Fact]
+        public void BudgetNumberPopupFillsTheFieldAndTheCost()
+        {
+            Browser b = Open().Press("...", "uccSourceBudgetNum");
+            Assert.Equal(new[] { "8001", "8002" }, b.Rows("grid"));
+            b = b.Tick("grid", 8002).Press("Select");
+            Assert.Equal("B-200", b.Value("uccSourceBudgetNum_ebBudgetNumber"));
+            Labour(b, "E100", "2026-11-10");
+            Assert.Equal(8002, Read("Labor", Costs("Labor").Max(), "SourceBudgetKey.BudgetNumberKey"));
+        }
+
+        [Fact]
+        public void EditingALabourRowChecksEmployeePayTypeAndHours()
+        {
+            Browser b = Open().Press("Edit", "gridLaborUsage").Set("gcHoursWorked", "6").Press("Update");
+            Assert.Equal(6.0, Read("Labor", 7001, "HoursWorked"));
+            b = b.Press("Edit", "gridLaborUsage").Set("gcEmployee", "").Set("gcJobClass", "").Press("Update");
+            Assert.Contains("Enter an employee or a job class.", b.Text);
+            b = b.Set("gcEmployee", "E101").Set("gcPayType", "").Press("Update");
+            Assert.Contains("A value is required.", b.Text);
+            Assert.Contains("The hours worked do not fit in the days charged.", b.Set("gcPayType", "REG").Set("gcHoursWorked", "100").Press("Update").Text);
+            Assert.Equal("E100", Read("Labor", 7001, "Employee.EmployeeID"));
+        }
+
+        [Fact]
+        public void DeleteInTheCurrentUsageGridRemovesTheCost()
+        {
+            Browser b = Open().Press("Delete", "gridResourceUsage");
+            Assert.Empty(b.Rows("gridResourceUsage"));
+            Assert.Null(Read("Labor", 7001, "HoursWorked"));
+        }
+
+        [Fact]
+        public void ClearEmptiesTheFormDatedTodayAndCloseGoesBack()
+        {
+            Browser b = Open().Press("...", "uccSourceBudgetNum").Tick("grid", 8001).Press("Select");
+            b = Charge(b.Set("editboxEmployee", "E100").Set("editboxHoursWorked", "5"), "2026-11-10").Press("Clear");
+            Assert.Equal("", b.Value("editboxEmployee"));
+            Assert.Equal("0", b.Value("editboxHoursWorked"));
+            Assert.Equal("", b.Value("uccSourceBudgetNum_ebBudgetNumber"));
+            Assert.Equal(DateTime.Today.ToString("yyyy-MM-dd"), b.Value("editboxChargeFrom"));
+            Assert.Contains("Add costs", b.Press("Close").Html);
+        }
+    }
+}
