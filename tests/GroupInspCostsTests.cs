@@ -76,8 +76,9 @@ namespace Welririx.AssetManagement.Tests
         [Fact]
         public void LabourOfAJobClass()
         {
-            Browser b = Open().Choose("DropDownBoxCostType", "LaborJobClass");
-            b = Charge(b.Set("editboxJobClassification", "TECH").Set("editboxPayType", "OT").Set("editboxHoursWorked", "6"), "2026-11-10").Press("Add");
+            Browser b = Open().Choose("DropDownBoxCostType", "LaborJobClass").Press("...", "editboxJobClassification");
+            Assert.Equal(new[] { "INSP", "TECH" }, b.Rows("grid"));
+            b = Charge(b.Tick("grid", "TECH").Press("Select").Set("editboxPayType", "OT").Set("editboxHoursWorked", "6"), "2026-11-10").Press("Add");
             object added = Costs("Labor").Single(k => (int)k != 7001);
             Assert.Contains(added.ToString(), b.Rows("gridJobClassUsage"));
             Assert.Equal("TECH", Read("Labor", added, "JobClassification.Code"));
@@ -109,13 +110,15 @@ namespace Welririx.AssetManagement.Tests
         {
             Browser b = Open().Press("...", "editboxEmployee");
             Assert.Equal(new[] { "E100", "E101", "E102" }, b.Rows("grid"));
-            b = b.Tick("grid", "E101").Press("Select");
-            Assert.Equal("E101", b.Value("editboxEmployee"));
-            b = b.Press("...", "editboxJobClassification");
-            Assert.Equal(new[] { "INSP", "TECH" }, b.Rows("grid"));
-            b = b.Tick("grid", "TECH").Press("Select").Set("editboxEmployee", "").Press("...", "editboxEmployee");
-            Assert.Equal(new[] { "E101" }, b.Rows("grid"));
-            b = b.Press("Cancel").Set("editboxJobClassification", "").Press("...", "editboxJobClassification");
+            b = b.Tick("grid", "E100").Press("Select").Press("...", "editboxJobClassification");
+            Assert.Equal(new[] { "INSP" }, b.Rows("grid"));
+            b = b.Tick("grid", "INSP").Press("Select");
+            Assert.Equal("E100", b.Value("editboxEmployee"));
+            Assert.Equal("INSP", b.Value("editboxJobClassification"));
+            b = b.Set("editboxEmployee", "").Press("...", "editboxEmployee");
+            Assert.Equal(new[] { "E100", "E101" }, b.Rows("grid"));
+            Assert.Equal("E101", b.Tick("grid", "E101").Press("Select").Value("editboxEmployee"));
+            b = b.Set("editboxEmployee", "").Set("editboxJobClassification", "").Press("...", "editboxJobClassification");
             Assert.Equal(new[] { "INSP", "TECH" }, b.Rows("grid"));
         }
 
