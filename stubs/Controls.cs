@@ -607,7 +607,7 @@ namespace Welririx.UI.Web.Controls
     {
     }
 
-    public class UserControlContainer : Panel
+    public class UserControlContainer : Panel, INamingContainer
     {
         public string Moniker { get; set; }
 
@@ -668,7 +668,7 @@ namespace Welririx.UI.Web.Controls
     /// <summary>Tabs: each TabPage names the rule that fills the pane when the tab is chosen.</summary>
     [ParseChildren(false)]
     [PersistChildren(true)]
-    public class TabPane : WebControl, IActionControl
+    public class TabPane : WebControl, IActionControl, INamingContainer
     {
         internal readonly PlaceHolder Content = new PlaceHolder { ID = "c" };
         internal string Current;

@@ -44,7 +44,7 @@ namespace Welririx.AssetManagement.Tests
             Assert.DoesNotContain("value=\"Labor\"", b.Html);
             Assert.Contains("Labor by job class", b.Text);
             Assert.False(AddDisabled(b));
-            Assert.Equal(new[] { "L7001" }, b.Rows("gridResourceUsage"));
+            Assert.Equal(Costs("Labor").Select(k => "L" + k), b.Rows("gridResourceUsage"));
             Assert.Contains("editboxTool", b.Choose("DropDownBoxCostType", "Tool").Html);
             Assert.True(AddDisabled(Browser.Start("").Set("ebKey", "1002").Press("Add costs")));
         }
@@ -52,34 +52,39 @@ namespace Welririx.AssetManagement.Tests
         [Fact]
         public void LabourOfAnEmployeeGivesARowADay()
         {
-            Browser b = Labour(Open(), "E100", "2026-11-10");
-            object added = Costs("Labor").Single(k => (int)k != 7001);
-            Assert.Equal(new[] { "7001", added.ToString() }, b.Rows("gridLaborUsage"));
+            Browser b = Open();
+            object[] before = Costs("Labor");
+            b = Labour(b, "E100", "2026-11-10");
+            object added = Costs("Labor").Except(before).Single();
+            Assert.Equal(Costs("Labor").Select(k => k.ToString()), b.Rows("gridLaborUsage"));
             Assert.Equal(8.0, Read("Labor", added, "HoursWorked"));
             Assert.Equal("REG", Read("Labor", added, "PayType.Code"));
             Labour(b, "E100", "2026-11-11", "2026-11-13");
-            Assert.Equal(5, Costs("Labor").Length);
+            Assert.Equal(before.Length + 4, Costs("Labor").Length);
             Assert.Equal(new DateTime(2026, 11, 13), ((DateTime)Read("Labor", Costs("Labor").Max(), "ChargeDateTime")).Date);
         }
 
         [Fact]
         public void LabourNeedsAValidEmployeeOrJobClassAndAChargeInOrder()
         {
-            Browser b = Labour(Open(), "", "2026-11-10");
+            Browser b = Open();
+            object[] before = Costs("Labor");
+            b = Labour(b, "", "2026-11-10");
             Assert.Contains("Enter an employee or a job class.", b.Text);
             Assert.Contains("Employee E999 does not exist.", Labour(b, "E999", "2026-11-10").Text);
             Assert.Contains("Employee E102 expires before the end of the charge.", Labour(b, "E102", "2026-11-10").Text);
             Assert.Contains("The charge end date is before the charge start date.", Labour(b, "E100", "2026-11-10", "2026-11-09").Text);
-            Assert.Single(Costs("Labor"));
+            Assert.Equal(before, Costs("Labor"));
         }
 
         [Fact]
         public void LabourOfAJobClass()
         {
             Browser b = Open().Choose("DropDownBoxCostType", "LaborJobClass").Press("...", "editboxJobClassification");
+            object[] before = Costs("Labor");
             Assert.Equal(new[] { "INSP", "TECH" }, b.Rows("grid"));
             b = Charge(b.Tick("grid", "TECH").Press("Select").Set("editboxPayType", "OT").Set("editboxHoursWorked", "6"), "2026-11-10").Press("Add");
-            object added = Costs("Labor").Single(k => (int)k != 7001);
+            object added = Costs("Labor").Except(before).Single();
             Assert.Contains(added.ToString(), b.Rows("gridJobClassUsage"));
             Assert.Equal("TECH", Read("Labor", added, "JobClassification.Code"));
             Assert.Equal("", Read("Labor", added, "Employee.EmployeeID"));
@@ -100,9 +105,11 @@ namespace Welririx.AssetManagement.Tests
         public void ToolGivesARowADay()
         {
             Browser b = Open().Choose("DropDownBoxCostType", "Tool");
+            object[] before = Costs("Tool");
             b = Charge(b.Set("editboxTool", "CAM").Set("editBoxQuantityUsed", "3"), "2026-11-10", "2026-11-12").Press("Add");
-            Assert.Equal(3, b.Rows("gridToolUsage").Count);
-            Assert.All(Costs("Tool"), k => Assert.Equal(12.5m, Read("Tool", k, "TotalCost")));
+            Assert.Equal(Costs("Tool").Select(k => k.ToString()), b.Rows("gridToolUsage"));
+            Assert.Equal(3, Costs("Tool").Except(before).Count());
+            Assert.All(Costs("Tool").Except(before), k => Assert.Equal(12.5m, Read("Tool", k, "TotalCost")));
         }
 
         [Fact]
@@ -149,8 +156,8 @@ namespace Welririx.AssetManagement.Tests
         [Fact]
         public void DeleteInTheCurrentUsageGridRemovesTheCost()
         {
-            Browser b = Open().Press("Delete", "gridResourceUsage");
-            Assert.Empty(b.Rows("gridResourceUsage"));
+            Browser b = Open().Press("Delete", "!delete|L7001");
+            Assert.DoesNotContain("L7001", b.Rows("gridResourceUsage"));
             Assert.Null(Read("Labor", 7001, "HoursWorked"));
         }
 
