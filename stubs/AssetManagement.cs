@@ -593,6 +593,44 @@ namespace Welririx.AssetManagement
             return Result.Success;
         }
 
+        #region Cost distribution
+        /// <summary>Fills gcSummaryCost of each row with its share of the group's costs: equal by count, else in proportion to gcMeasure.</summary>
+        public Result DisplayCostDistribution(ref DataTable table, DistributionType distributionType, int selectedCount)
+        {
+            decimal total = 0;
+            foreach (string[] cost in costTables)
+            {
+                TableDef def = Schema.ByTable(cost[0]);
+                foreach (Dictionary<string, object> row in Store.Select(def, new[] { OfThisGroup }))
+                    total += Converter.ConvertToDecimal(Store.RowValue(def, row, "TotalCost"));
+            }
+            double measures = table.Rows.Cast<DataRow>().Sum(row => Converter.CastToDouble(row["gcMeasure"]));
+            foreach (DataRow row in table.Rows)
+            {
+                double share = distributionType == DistributionType.ByEntity ? 1.0 / selectedCount
+                    : measures > 0 ? Converter.CastToDouble(row["gcMeasure"]) / measures : 0;
+                row["gcSummaryCost"] = Math.Round((double)total * share, 2);
+            }
+            return Result.Success;
+        }
+
+        /// <summary>Records the share of each row (as the summary showed it) as a cost of its inspection.</summary>
+        public Result DistributeCosts(DataTable table, DistributionType distributionType, int selectedCount)
+        {
+            Result r = Result.Success;
+            if (distributionType == DistributionType.ByEntity) r += DisplayCostDistribution(ref table, distributionType, selectedCount);
+            foreach (DataRow row in table.Rows)
+            {
+                Store.Insert("InspectionCost", new Dictionary<string, object>
+                {
+                    { "Inspection", Inspections.Moniker }, { "InspectionNumber", Converter.CastToInt(row["gcInspKey"]) },
+                    { "GroupInspection.GroupInspectionKey", KeyValue }, { "TotalCost", Math.Round(Converter.ConvertToDecimal(row["gcSummaryCost"]), 2) }
+                });
+            }
+            return r;
+        }
+        #endregion
+
         /// <summary>"Detach" takes each inspection out of the group (group 1), "Close" also closes it; then the group is deleted.</summary>
         public Result Delete(string mode)
         {

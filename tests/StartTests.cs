@@ -11,7 +11,7 @@ namespace Welririx.AssetManagement.Tests
             Assert.Contains("Search group inspections", b.Html);
             b.Press("Search group inspections");
             Assert.Contains("Group number", b.Text);
-            Assert.Equal(5, b.Rows("Grid1").Count);
+            Assert.Equal(Browser.Site.Keys("Welririx.AssetManagement.GroupInspection", null, null).Length, b.Rows("Grid1").Count);
         }
     }
 }
