@@ -98,7 +98,8 @@ namespace Welririx.AssetManagement.Tests
         public void AssetSearchOffersTheGroupsTypeAndRemovedAssetsCloseUp()
         {
             Browser b = StepTwo().Press("Add new inspections").Press("Add assets");
-            Assert.Equal(new[] { "2001", "2002", "2003", "2004", "2005" }, b.Rows("grid"));
+            Assert.Equal(Browser.Site.Keys("Welririx.AssetManagement.Asset", "AssetType.AssetType", 14).Select(k => k.ToString()), b.Rows("grid"));
+            Assert.DoesNotContain("3001", b.Rows("grid"));
             b.Tick("grid", 2001, 2002, 2003).Press("Select").Press("Delete", "!delete|1002");
             Assert.Equal(new[] { "1001", "1003" }, b.Rows("gAssets"));
             Assert.Contains("1 ST-100 2 ST-200", b.Text);
