@@ -181,6 +181,17 @@ namespace Welririx.AssetManagement.Tests
         }
 
         [Fact]
+        public void AddOpensTheCostWindowAndTheTabShowsItsCostsOnClose()
+        {
+            Browser b = Open(1002).Press("Usage").Press("Add");
+            b.Set("editboxEmployee", "E100").Set("editboxPayType", "REG").Set("editboxHoursWorked", "8").Set("editboxChargeFrom", "2026-11-12").Press("Add");
+            object added = Browser.Site.Keys("Welririx.AssetManagement.GroupInspectionLaborCost", "GroupInspection", 1002).Max();
+            b.Press("Close");
+            Assert.Equal("1002", b.Value("ebGroupKey"));
+            Assert.Contains("L" + added, b.Rows("gResourceUsage"));
+        }
+
+        [Fact]
         public void DeleteRemovesTheSelectedCosts()
         {
             Browser b = Open(1002).Press("Usage").Tick("gResourceUsage", "T7100", "L7100").Press("Delete selected");
