@@ -546,6 +546,42 @@ namespace Welririx.AssetManagement
         {
             return GetFormattedAssetID() + " (" + fromFeet + " - " + toFeet + " ft)";
         }
+
+        /// <summary>The record of the asset in the table of its kind (e.g. Vehicle): the table keyed by asset key that holds it.</summary>
+        public object Detail
+        {
+            get
+            {
+                if (Component.IsEmptyValue(KeyValue)) return null;
+                foreach (Store.StoredTable t in Store.Tables.Where(t => t.Key == "AssetKey" && t.Name != "Asset"))
+                {
+                    TableDef def = Schema.ByTable(t.Name);
+                    ComponentBase detail = Store.Create(def, def.Item, false);
+                    detail.Set(def.Key, KeyValue);
+                    if (!detail.LoadByKey().IsNoDataFound) return detail.Proxy;
+                }
+                return null;
+            }
+        }
+
+        /// <summary>The code of the unit type of a vehicle or an equipment unit.</summary>
+        public string UnitType
+        {
+            get
+            {
+                ComponentBase detail = Store.Unwrap(Detail);
+                return detail == null ? "" : Converter.CastToString(detail.Get("UnitType.Code", typeof(string)));
+            }
+        }
+    }
+
+    /// <summary>A vehicle, fleet or plant equipment unit: whether its record was loaded.</summary>
+    public class EquipmentUnitComponent : ComponentBase
+    {
+        public bool IsLoaded
+        {
+            get { return !Component.IsEmptyValue(KeyValue) && Store.Find(Def.Table, Def.Key, KeyValue) != null; }
+        }
     }
 
     /// <summary>A group inspection: whether it has costs, and deleting it with its inspections detached or closed.</summary>
@@ -709,6 +745,54 @@ namespace Welririx.AssetManagement
             if (type == 68 || type == 89) Shown = Shown.Concat(new[] { "Asset.ID2" }).ToArray();
             if (type == 100) Shown = Shown.Concat(new[] { "Asset.fromFt", "Asset.toFt", "Asset.RoadwayFeature" }).ToArray();
             return Open();
+        }
+    }
+
+    /// <summary>
+    /// The registry's lookup of the units of an asset type (vehicles, fleet or plant equipment; a vehicle also by
+    /// its layer group "VEH"), narrowed by the caller's criteria; hands back the grid of the chosen unit, keyed by
+    /// its asset key, with its "Asset.ID" cell.
+    /// </summary>
+    public class AssetControlLookupApplet : StandInSearchApplet
+    {
+        public Result InitView(DBOperativeCollection criteria, object assetType, string controlPath, string title)
+        {
+            string kind = Converter.CastToString(assetType) == "VEH" ? "Vehicle" : Converter.CastToString(assetType);
+            TableDef units = Schema.ByTable(kind);
+            Table = "Asset";
+            KeyBind = "AssetKey";
+            Fields = new[] { "Asset.ID" };
+            Shown = new[] { "Asset.AssetKey", "Asset.ID", "Asset.Description" };
+            Fixed.Add(new Filter("AssetKey", ComparisonOperator.In, Store.Select(units, new Filter[0]).Select(r => r[units.Key]).ToList()));
+            Fixed.AddRange(criteria.Operatives.Select(o => new Filter(o.PropertyPath, o.Comparison, o.Value)));
+            return Open();
+        }
+    }
+
+    /// <summary>
+    /// The registry's asset field hosted in a container of a page (UserControlContainer Applet, Bind = the page
+    /// applet's asset component, e.g. "VehicleInspectionCost.Vehicle"): a box for the asset's ID named after the
+    /// container (e.g. AssetControl_VEH_SearchEdit_ebID), with the Popup and ChangeRule the container names.
+    /// </summary>
+    public class AssetControlApplet : Welririx.UI.Web.VisualApplet, ICodeView
+    {
+        private string bind;
+
+        public Result InitView(string bind)
+        {
+            this.bind = bind;
+            return Result.Success;
+        }
+
+        void ICodeView.BuildView(System.Web.UI.Control container)
+        {
+            System.Web.UI.AttributeCollection wiring = ((System.Web.UI.WebControls.WebControl)container).Attributes;
+            container.Controls.Add(new EditBox { ID = container.ID + "_SearchEdit_ebID", Bind = bind + ".ID", Popup = wiring["Popup"], ChangeRule = wiring["ChangeRule"] });
+        }
+
+        public Result ClearAssetControl()
+        {
+            return ((IComponent)Parent.Components.GetByID(bind.Substring(0, bind.IndexOf('.'))).GetProperty(bind.Substring(bind.IndexOf('.') + 1))).Clear();
         }
     }
 

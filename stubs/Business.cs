@@ -241,6 +241,12 @@ namespace Welririx.Core.Business
                 Child(path).CopyFrom(value);
                 return;
             }
+            if (value == null && dot < 0 && Def != null && Def.Relation(path, Face) != null)
+            {
+                // A nested component set to null points at no record.
+                Child(path).Clear();
+                return;
+            }
             if (dot > 0)
             {
                 Child(path.Substring(0, dot)).Set(path.Substring(dot + 1), value);
@@ -248,11 +254,11 @@ namespace Welririx.Core.Business
             }
             if (Root != this && Def != null && path == Def.Key)
             {
-                foreach (string k in Root.Joined.Where(k => k.StartsWith(Prefix, StringComparison.Ordinal)).ToList())
-                {
+                // Pointed at another record, a nested component drops all it had of the one before.
+                bool other = !Store.Same(Value(path), value);
+                foreach (string k in Root.Data.Keys.Where(k => k.StartsWith(Prefix, StringComparison.Ordinal) && (other || Root.Joined.Contains(k))).ToList())
                     Root.Data.Remove(k);
-                    Root.Joined.Remove(k);
-                }
+                Root.Joined.RemoveWhere(k => k.StartsWith(Prefix, StringComparison.Ordinal));
             }
             Root.Data[Prefix + path] = Store.Convert(value, TypeOf(path));
             Root.Joined.Remove(Prefix + path);
@@ -364,12 +370,13 @@ namespace Welririx.Core.Business
             return Result.Success;
         }
 
-        /// <summary>Loads the first record that has every value set on this component.</summary>
+        /// <summary>Loads the first record that has every value set on this component; none when nothing is set.</summary>
         public virtual Result LoadByID()
         {
             if (Def == null) return Result.NoDataFound;
             List<Filter> filters = Own().Where(v => !Component.IsEmptyValue(v.Value) && !(v.Value is bool))
                 .Select(v => new Filter(v.Key, ComparisonOperator.Equals, v.Value)).ToList();
+            if (filters.Count == 0) return Result.NoDataFound;
             Dictionary<string, object> row = Store.Select(Def, filters).FirstOrDefault();
             if (row == null) return Result.NoDataFound;
             Fill(row);

@@ -351,9 +351,10 @@ namespace Welririx.UI.Web.Controls
             return Result.Success;
         }
 
+        /// <summary>A full refresh draws the grid anew from its data, the edited row closed.</summary>
         public Result Refresh(bool full)
         {
-            return Result.Success;
+            return full ? AcceptEdits() : Result.Success;
         }
 
         public Result AcceptEdits()

@@ -1,0 +1,36 @@
+<%@ Control Language="C#" Inherits="Welririx.AssetManagement.GroupInspCostNewFleetEquipment" %>
+<wx:GroupBox runat="server" ID="groupCostFleetEq1" Text="Fleet equipment">
+  <p><label>Unit</label> <wx:UserControlContainer runat="server" ID="AssetControl_FEQ" Applet="Welririx.AssetManagement.AssetControlApplet" Bind="FleetEquipmentInspectionCost.EquipmentUnit" Popup="EventAssetPopupFleetEQ" ChangeRule="OnFEQChange" /></p>
+  <p><label>Equipment type</label> <wx:EditBox runat="server" ID="ebEquipment" Bind="FleetEquipmentInspectionCost.EquipmentType.Code" />
+    <label>Type rate</label> <wx:Label runat="server" ID="lblTypeRate" Bind="FleetEquipmentInspectionCost.EquipmentType.Rate" /></p>
+  <p><label>Current usage</label> <wx:EditBox runat="server" ID="ebFEQCurrentUsage" />
+    <label>Total usage</label> <wx:EditBox runat="server" ID="editBoxTotalUsage" Bind="persist.HoursWorked" /></p>
+  <p><label>Operator</label> <wx:EditBox runat="server" ID="editBoxOperator" Bind="FleetEquipmentInspectionCost.Operator.EmployeeID" /></p>
+  <p><label>Quantity</label> <wx:EditBox runat="server" ID="editBoxQuantityUsed" Bind="FleetEquipmentInspectionCost.QuantityUsed" /></p>
+  <p><label>Comments</label> <wx:EditBox runat="server" ID="editBoxComments" Bind="FleetEquipmentInspectionCost.Comments" /></p>
+</wx:GroupBox>
+<wx:GroupBox runat="server" ID="groupCostFleetEq2" Text="Charge">
+  <p><label>Rate</label> <wx:EditBox runat="server" ID="ebRate" Bind="persist.Rate" /></p>
+  <p><label>Charge from</label> <wx:EditBox runat="server" ID="editboxChargeFrom" Bind="persist.ChargeDateTime" Required="true" />
+    <label>to</label> <wx:EditBox runat="server" ID="editboxChargeTo" Bind="persist.ChargeDateTimeEnd" /></p>
+  <p><label>Work from</label> <wx:EditBox runat="server" ID="editboxWorkFrom" Bind="persist2.ChargeDateTime" Format="HH:mm" />
+    <label>to</label> <wx:EditBox runat="server" ID="editboxWorkTo" Bind="persist2.ChargeDateTimeEnd" Format="HH:mm" /></p>
+  <p><wx:Label runat="server" ID="lblSourceBudgetNum" Text="Source budget" />
+    <wx:UserControlContainer runat="server" ID="uccSourceBudgetNum" Applet="Welririx.Resources.BudgetNumberControlApplet" Bind="persist.SourceBudgetKey" /></p>
+  <p><wx:Label runat="server" ID="lblDestBudgetNum" Text="Destination budget" />
+    <wx:UserControlContainer runat="server" ID="uccDestBudgetNum" Applet="Welririx.Resources.BudgetNumberControlApplet" Bind="persist.DestinationBudgetKey" /></p>
+</wx:GroupBox>
+<wx:Grid runat="server" ID="gridFleetEqUsage" Bind="FleetEquipmentInspectionCostCollection" CanEdit="true">
+  <wx:GridColumn runat="server" ID="gcCostKey" Bind="CostKey" Hidden="true" />
+  <wx:GridColumn runat="server" ID="gcCompKey" Bind="EquipmentUnit.AssetKey" Hidden="true" />
+  <wx:GridColumn runat="server" ID="gcEquipment" Bind="EquipmentUnit.ID" HeaderText="Unit" Editable="true" Popup="EventAssetInlinePopupFleetEQ" />
+  <wx:GridColumn runat="server" ID="gcEquipmentType" Bind="EquipmentType.Code" HeaderText="Type" Editable="true" />
+  <wx:GridColumn runat="server" ID="gcUsage" Bind="QuantityUsed" HeaderText="Quantity" Editable="true" />
+  <wx:GridColumn runat="server" ID="gcRate" Bind="Rate" HeaderText="Rate" Editable="true" />
+  <wx:GridColumn runat="server" ID="gcTotalCost" Bind="TotalCost" HeaderText="Total" />
+  <wx:GridColumn runat="server" ID="gcChargeFrom" Bind="ChargeDateTime" HeaderText="From" Editable="true" />
+  <wx:GridColumn runat="server" ID="gcChargeTo" Bind="ChargeDateTimeEnd" HeaderText="To" Editable="true" />
+  <wx:GridColumn runat="server" ID="gcSourceBudgetNum" Bind="SourceBudgetKey.Code" HeaderText="Source budget" Editable="true" Popup="BudgetPopup" />
+  <wx:GridColumn runat="server" ID="gcDestBudgetNum" Bind="DestinationBudgetKey.Code" HeaderText="Destination budget" Editable="true" Popup="BudgetPopup" />
+  <wx:GridColumn runat="server" ID="gcComments" Bind="Comments" HeaderText="Comments" Editable="true" />
+</wx:Grid>
