@@ -236,6 +236,12 @@ namespace Welririx.Core.Business
             path = StripTable(path);
             ComponentBase source = Store.Unwrap(value);
             int dot = path.IndexOf('.');
+            // A nested component set to null points at no record.
+            if (value == null && dot < 0 && Def != null && Def.Relation(path, Face) != null)
+            {
+                Child(path).Clear();
+                return;
+            }
             if (source != null)
             {
                 Child(path).CopyFrom(value);

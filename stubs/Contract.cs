@@ -1,8 +1,10 @@
 // Stand-in for the Contract module (namespace Welririx.Contract): service contracts, their line items
-// and rates.
+// and rates, and the popup that picks a line item.
 using System;
 using System.Collections;
 using Welririx.Core;
+using Welririx.Search;
+using Welririx.UI.Web.Controls;
 
 namespace Welririx.Contract
 {
@@ -54,5 +56,30 @@ namespace Welririx.Contract
         int ContractorContact { set; }
         int Count { get; }
         Result Load();
+    }
+
+    /// <summary>
+    /// The line items of the service contracts, searched by contract, section, subsection and reference;
+    /// hands back the chosen line item's contract key, the contract's contractor ID and the line-item key.
+    /// </summary>
+    public class ContractServicesPopupApplet : StandInSearchApplet
+    {
+        public Result InitView(string contractID, string contractor, string section, string subsection, string reference)
+        {
+            Table = "ServiceContractLineItem";
+            Fields = new[] { "Contract.ContractID", "Section", "Subsection", "Reference" };
+            Shown = new[] { "Contract.ContractID", "Section", "Subsection", "Reference", "Description", "Contract.ContractKey", "Contract.ContractorContact.ContractorId" };
+            string[] typed = { contractID, section, subsection, reference };
+            for (int i = 0; i < Fields.Length; i++) Prefill[Fields[i]] = typed[i];
+            return Open();
+        }
+
+        public override Result SelectRecord()
+        {
+            GridState gs = (GridState)GetControlValueContaining("grid");
+            if (gs.SelectedRows.Count == 0) return Result.Success;
+            GridState.GridRow row = gs.SelectedRows[0];
+            return Close(true, new[] { row.Cells["Contract.ContractKey"].Value, row.Cells["Contract.ContractorContact.ContractorId"].Value, gs.SelectedKey });
+        }
     }
 }

@@ -533,9 +533,22 @@ namespace Welririx.UI.Web.Controls
         public string Bind { get; set; }
         public string ChangeRule { get; set; }
 
+        /// <summary>The CompList id of a collection whose records are the items (DataTextField, DataValueField).</summary>
+        public string Source { get; set; }
+
         public string DefaultValue
         {
             set { Ui.Select(this, value); }
+        }
+
+        protected override void OnInit(EventArgs e)
+        {
+            base.OnInit(e);
+            Frame frame = string.IsNullOrEmpty(Source) ? null : ((Page)Page).Frame;
+            ComponentBase records = frame == null ? null : Store.Unwrap(frame.Applet.Components[Source]);
+            if (records == null) return;
+            Items.Clear();
+            foreach (ComponentBase r in records.Items) Items.Add(new ListItem(Converter.CastToString(r.Get(DataTextField, null)), Converter.CastToString(r.Get(DataValueField, null))));
         }
 
         public void AddItem(DropDownItem item)

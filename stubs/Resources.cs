@@ -78,6 +78,37 @@ namespace Welririx.Resources
         }
     }
 
+    /// <summary>A contractor, also found by its contractor ID alone.</summary>
+    public class ContactIdentityComponent : ComponentBase
+    {
+        public Result LoadByContractorId()
+        {
+            object id = Get("ContractorId", typeof(string));
+            Clear();
+            Set("ContractorId", id);
+            return Component.IsEmptyValue(id) ? Result.NoDataFound : LoadByID();
+        }
+    }
+
+    /// <summary>The contractors, searched by ID from the field's value; hands back the chosen one's identity key, -1 for none.</summary>
+    public class ContractorLookupApplet : StandInSearchApplet
+    {
+        public Result InitView(string contractorId)
+        {
+            Table = "ContactIdentity";
+            Fields = new[] { "ContractorId", "Name" };
+            Shown = new[] { "ContractorId", "Name", "ContractorRate" };
+            Prefill["ContractorId"] = contractorId;
+            return Open();
+        }
+
+        public override Result SelectRecord()
+        {
+            GridState gs = (GridState)GetControlValueContaining("grid");
+            return Close(true, new object[] { gs.SelectedRows.Count == 0 ? -1 : Converter.CastToInt(gs.SelectedKey) });
+        }
+    }
+
     /// <summary>Which employee holds which job class (table EmployeeJobClass).</summary>
     internal static class EmployeeJobClasses
     {
@@ -143,5 +174,38 @@ namespace Welririx.ResourcesManager.Scheduling
     public interface IUsageGroupTypeCollection : IComponent
     {
 
+    }
+
+    /// <summary>
+    /// A usage group: its resources (table UsageGroupResource) as costing rows, one a resource, keyed by
+    /// the ordinal (E employee, V vehicle, F fleet, P plant unit, then the resource ID), with the unit's
+    /// type and total usage from its detail table, or the employee's job class in the group.
+    /// </summary>
+    public class UsageGroupTypeComponent : ComponentBase
+    {
+        private static readonly Dictionary<string, string> units = new Dictionary<string, string> { { "V", "Vehicle" }, { "F", "FleetEquipment" }, { "P", "PlantEquipment" } };
+
+        public Result GetCostingData(ref DataSet data)
+        {
+            DataTable t = new DataTable("Costing");
+            foreach (string c in new[] { "gcOrdinal", "gcID", "gcUnitType", "gcJobClass" }) t.Columns.Add(c, typeof(string));
+            t.Columns.Add("gcTotalUsage", typeof(double));
+            foreach (Dictionary<string, object> r in Store.Select(Schema.ByTable("UsageGroupResource"), new[] { new Filter("UsageGroupType.UsageGroupKey", ComparisonOperator.Equals, KeyValue) }))
+            {
+                string kind = Converter.CastToString(r["Kind"]), id = Converter.CastToString(r["ResourceID"]);
+                Dictionary<string, object> unit = units.ContainsKey(kind) ? Store.Select(Schema.ByTable(units[kind]), new[] { new Filter("ID", ComparisonOperator.Equals, id) }).FirstOrDefault() : null;
+                object jobClass, unitType = null, total = null;
+                r.TryGetValue("JobClassification.Code", out jobClass);
+                if (unit != null)
+                {
+                    unit.TryGetValue("UnitType.Code", out unitType);
+                    unit.TryGetValue("TotalUsage", out total);
+                }
+                t.Rows.Add(kind + id, id, Converter.CastToString(unitType), Converter.CastToString(jobClass), Converter.CastToDouble(total));
+            }
+            data = new DataSet();
+            data.Tables.Add(t);
+            return Result.Success;
+        }
     }
 }
