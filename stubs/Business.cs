@@ -247,12 +247,6 @@ namespace Welririx.Core.Business
                 Child(path).CopyFrom(value);
                 return;
             }
-            if (value == null && dot < 0 && Def != null && Def.Relation(path, Face) != null)
-            {
-                // A nested component set to null points at no record.
-                Child(path).Clear();
-                return;
-            }
             if (dot > 0)
             {
                 Child(path.Substring(0, dot)).Set(path.Substring(dot + 1), value);
