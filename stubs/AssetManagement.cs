@@ -623,9 +623,15 @@ namespace Welririx.AssetManagement
             return (T)costs.Proxy;
         }
 
+        /// <summary>The records of one cost table that belong to this group.</summary>
+        private List<Dictionary<string, object>> CostsIn(string table)
+        {
+            return Store.Select(Schema.ByTable(table), new[] { OfThisGroup });
+        }
+
         public bool HasResourceUsage()
         {
-            return costTables.Any(t => Store.Select(Schema.ByTable(t[0]), new[] { OfThisGroup }).Count > 0);
+            return costTables.Any(t => CostsIn(t[0]).Count > 0);
         }
 
         /// <summary>One row per cost of the group: type, item, usage, cost and the ordinal (letter and cost key, e.g. "L12").</summary>
@@ -637,7 +643,7 @@ namespace Welririx.AssetManagement
             foreach (string[] cost in costTables)
             {
                 TableDef def = Schema.ByTable(cost[0]);
-                foreach (Dictionary<string, object> row in Store.Select(def, new[] { OfThisGroup }))
+                foreach (Dictionary<string, object> row in CostsIn(cost[0]))
                 {
                     table.Rows.Add(cost[2], Store.RowValue(def, row, cost[3]), Store.RowValue(def, row, cost[4]),
                         Store.RowValue(def, row, "TotalCost"), cost[1] + row[def.Key]);
@@ -650,13 +656,7 @@ namespace Welririx.AssetManagement
         /// <summary>Fills gcSummaryCost of each row with its share of the group's costs: equal by count, else in proportion to gcMeasure.</summary>
         public Result DisplayCostDistribution(ref DataTable table, DistributionType distributionType, int selectedCount)
         {
-            decimal total = 0;
-            foreach (string[] cost in costTables)
-            {
-                TableDef def = Schema.ByTable(cost[0]);
-                foreach (Dictionary<string, object> row in Store.Select(def, new[] { OfThisGroup }))
-                    total += Converter.ConvertToDecimal(Store.RowValue(def, row, "TotalCost"));
-            }
+            decimal total = costTables.SelectMany(cost => CostsIn(cost[0])).Sum(row => Converter.ConvertToDecimal(row.ContainsKey("TotalCost") ? row["TotalCost"] : null));
             double measures = table.Rows.Cast<DataRow>().Sum(row => Converter.CastToDouble(row["gcMeasure"]));
             foreach (DataRow row in table.Rows)
             {

@@ -99,8 +99,6 @@ namespace Welririx.Core.Business
             items.RemoveAll(i => i.Key == id);
         }
 
-        internal IEnumerable<string> Ids { get { return items.Select(i => i.Key); } }
-
         private object Find(string id)
         {
             foreach (KeyValuePair<string, object> i in items)
@@ -129,10 +127,9 @@ namespace Welririx.Core.Business
         public Type Collection;
         public Type Behavior = typeof(ComponentBase);
         public Type[] Also = new Type[0];
-        internal string KeyName;
 
         public string Table { get { return Moniker == null ? null : Moniker.Substring(Moniker.LastIndexOf('.') + 1); } }
-        public string Key { get { return KeyName ?? (Store.Table(Table) == null ? null : Store.Table(Table).Key); } }
+        public string Key { get { return Store.Table(Table) == null ? null : Store.Table(Table).Key; } }
 
         /// <summary>The table that a nested component (e.g. "Asset" of an inspection) comes from.</summary>
         internal TableDef Relation(string name, Type face)
@@ -142,8 +139,6 @@ namespace Welririx.Core.Business
                 PropertyInfo p = t.GetProperty(name);
                 if (p != null && Schema.ByType(p.PropertyType) != null) return Schema.ByType(p.PropertyType);
             }
-            TableDef explicitDef;
-            if (Schema.Relations.TryGetValue(Table + "." + name, out explicitDef)) return explicitDef;
             Store.StoredTable table = Store.Table(Table);
             if (table == null) return null;
             string column = table.Types.Keys.FirstOrDefault(c => c.StartsWith(name + ".", StringComparison.Ordinal));

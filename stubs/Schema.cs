@@ -92,9 +92,6 @@ namespace Welririx.Core.Business
 
         private static readonly Dictionary<string, TableDef> found = new Dictionary<string, TableDef>(StringComparer.OrdinalIgnoreCase);
 
-        /// <summary>Nested components the interfaces do not name, by "Table.Property".</summary>
-        internal static readonly Dictionary<string, TableDef> Relations = new Dictionary<string, TableDef>();
-
         private static TableDef Def(string moniker, Type item, Type collection = null, Type behavior = null, params Type[] also)
         {
             return new TableDef { Moniker = moniker, Item = item, Collection = collection, Behavior = behavior ?? typeof(ComponentBase), Also = also };
