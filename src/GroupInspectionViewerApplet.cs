@@ -1203,8 +1203,9 @@ namespace Welririx.AssetManagement {
           case "X": cost = NewComponent<IGroupInspectionExtraItemCost>(); break;
         }
         cost.SetProperty("CostKey", Converter.CastToInt(key.Substring(1)));
-        r += cost.LoadByKey();
-        if (r.IsSuccess && !r.IsNoDataFound)
+        Result loaded = cost.LoadByKey();
+        r += loaded;
+        if (loaded.IsSuccess && !loaded.IsNoDataFound)
         {
           r += cost.Delete();
           foundResult = true;
