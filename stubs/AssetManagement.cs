@@ -774,25 +774,17 @@ namespace Welririx.AssetManagement
     /// applet's asset component, e.g. "VehicleInspectionCost.Vehicle"): a box for the asset's ID named after the
     /// container (e.g. AssetControl_VEH_SearchEdit_ebID), with the Popup and ChangeRule the container names.
     /// </summary>
-    public class AssetControlApplet : Welririx.UI.Web.VisualApplet, ICodeView
+    public class AssetControlApplet : Welririx.UI.Web.HostedFieldApplet, ICodeView
     {
-        private string bind;
-
-        public Result InitView(string bind)
-        {
-            this.bind = bind;
-            return Result.Success;
-        }
-
         void ICodeView.BuildView(System.Web.UI.Control container)
         {
             System.Web.UI.AttributeCollection wiring = ((System.Web.UI.WebControls.WebControl)container).Attributes;
-            container.Controls.Add(new EditBox { ID = container.ID + "_SearchEdit_ebID", Bind = bind + ".ID", Popup = wiring["Popup"], ChangeRule = wiring["ChangeRule"] });
+            container.Controls.Add(new EditBox { ID = container.ID + "_SearchEdit_ebID", Bind = Bind + ".ID", Popup = wiring["Popup"], ChangeRule = wiring["ChangeRule"] });
         }
 
         public Result ClearAssetControl()
         {
-            return ((IComponent)Parent.Components.GetByID(bind.Substring(0, bind.IndexOf('.'))).GetProperty(bind.Substring(bind.IndexOf('.') + 1))).Clear();
+            return Bound.Clear();
         }
     }
 

@@ -123,29 +123,16 @@ namespace Welririx.Resources
     /// applet's budget-number component, e.g. "persist.SourceBudgetKey"): a box for its code with the page's
     /// BudgetPopup; checking it loads the budget number of that code into the component.
     /// </summary>
-    public class BudgetNumberControlApplet : VisualApplet, ICodeView
+    public class BudgetNumberControlApplet : HostedFieldApplet, ICodeView
     {
-        private string bind;
-
-        public Result InitView(string bind)
-        {
-            this.bind = bind;
-            return Result.Success;
-        }
-
         void ICodeView.BuildView(UIControl container)
         {
-            container.Controls.Add(new EditBox { ID = container.ID + "_ebBudgetNumber", Bind = bind + ".Code", Popup = "BudgetPopup" });
-        }
-
-        private IComponent Budget
-        {
-            get { return (IComponent)Parent.Components.GetByID(bind.Substring(0, bind.IndexOf('.'))).GetProperty(bind.Substring(bind.IndexOf('.') + 1)); }
+            container.Controls.Add(new EditBox { ID = container.ID + "_ebBudgetNumber", Bind = Bind + ".Code", Popup = "BudgetPopup" });
         }
 
         internal override Result Validate()
         {
-            IComponent budget = Budget;
+            IComponent budget = Bound;
             string code = Converter.CastToString(budget.GetProperty("Code")).Trim();
             if (code.Length == 0) return budget.Clear();
             IBudgetNumber found = Store.New<IBudgetNumber>();
@@ -157,7 +144,7 @@ namespace Welririx.Resources
 
         public Result ClearBudgetNumber()
         {
-            return Budget.Clear();
+            return Bound.Clear();
         }
     }
 }

@@ -676,6 +676,27 @@ namespace Welririx.UI.Web
         #endregion
     }
 
+    /// <summary>
+    /// A field applet hosted in a container of a page (UserControlContainer Applet/Bind): Bind names the
+    /// component of the hosting applet that the field shows, e.g. "persist.SourceBudgetKey".
+    /// </summary>
+    public class HostedFieldApplet : VisualApplet
+    {
+        protected string Bind;
+
+        public Result InitView(string bind)
+        {
+            Bind = bind;
+            return Result.Success;
+        }
+
+        /// <summary>The hosting applet's component the field shows.</summary>
+        protected IComponent Bound
+        {
+            get { return (IComponent)Parent.Components.GetByID(Bind.Substring(0, Bind.IndexOf('.'))).GetProperty(Bind.Substring(Bind.IndexOf('.') + 1)); }
+        }
+    }
+
     public class ChildVisualApplet : VisualApplet
     {
         protected Result SetViewTabTitle(string title)
