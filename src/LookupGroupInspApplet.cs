@@ -107,6 +107,7 @@ namespace Welririx.AssetManagement
                         ddbAssetType.SelectedValue = _AssetType.ToString();
                     else
                         ddbAssetType.SelectedValue = "";
+                    EnableControl(GetDecoratedName("ebInspType"), _AssetType > 1);
                 }
             }
 

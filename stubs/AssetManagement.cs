@@ -740,6 +740,8 @@ namespace Welririx.AssetManagement
             int type = Converter.CastToInt(assetTypes);
             if (type > 1)
                 Fixed.Add(new Filter("AssetType.AssetType", ComparisonOperator.Equals, type));
+            else
+                Fixed.Add(new Filter("AssetType.AssetType", ComparisonOperator.In, Store.New<IAssetTypeCollection>().PurchasedAssetTypes.Select(t => t.AssetType).ToList()));
             // The columns the callers copy for these types: unit IDs and parallel line, ID2, or the roadway stretch.
             if (new[] { 81, 21, 31, 28, 41 }.Contains(type)) Shown = Shown.Concat(new[] { "Asset.UnitIDAsset.ID", "Asset.UnitID2Asset.ID", "Asset.ParallelLineNumber" }).ToArray();
             if (type == 68 || type == 89) Shown = Shown.Concat(new[] { "Asset.ID2" }).ToArray();

@@ -157,7 +157,10 @@ namespace Welririx.AssetManagement.Tests
         [Fact]
         public void GroupFromChosenAssetsGetsOneInspectionPerAsset()
         {
-            Browser b = Browser.Start("*", 14).Press("Create a group inspection from assets").Tick("grid", 2001, 2002).Press("Select");
+            Assert.Empty(Browser.Start("*").Press("Create a group inspection from assets").Rows("grid"));
+            Browser b = Browser.Start("*", 14).Press("Create a group inspection from assets");
+            Assert.Equal(new[] { "2001", "2002", "2003", "2004", "2005", "2300", "2301", "2302", "2303", "2304", "2305" }, b.Rows("grid"));
+            b.Tick("grid", 2001, 2002).Press("Select");
             Assert.StartsWith("/CreateGroupInspectionFromAssets.aspx", b.Url);
             Assert.Equal("14", b.Value("ddbAssetType"));
             Assert.Contains("1 ST-100 2 ST-101", b.Text);

@@ -46,7 +46,9 @@ namespace Welririx.AssetManagement.Tests
         [Fact]
         public void AssetTypeChoiceEnablesTheInspectionTypeFilter()
         {
-            Browser b = Search(14).Choose("ddbAssetType", "14");
+            Browser b = Search(14);
+            Assert.Contains("disabled", b.Tag("ebInspType"));
+            b.Choose("ddbAssetType", "14");
             Assert.DoesNotContain("disabled", b.Tag("ebInspType"));
             b.Set("ebInspType", "crack").Choose("ddbAssetType", "");
             Assert.Contains("disabled", b.Tag("ebInspType"));
@@ -70,14 +72,6 @@ namespace Welririx.AssetManagement.Tests
             b.Tick("grid", 13).Press("Select");
             Assert.Equal("Annual safety review", b.Value("ebInspType"));
             Assert.Equal(new[] { "1005" }, b.Press("Search").Rows("Grid1"));
-        }
-
-        [Fact]
-        public void InspectionTypePopupNeedsAnAssetType()
-        {
-            Browser b = Search(14).Press("...", "ebInspType");
-            Assert.Contains("Select an asset type first.", b.Text);
-            Assert.Contains("Search group inspections", b.Text);
         }
 
         [Fact]
