@@ -588,7 +588,7 @@ namespace Welririx.AssetManagement
     public class GroupInspectionComponent : ComponentBase
     {
         /// <summary>Each cost table with its summary letter, type name, item and usage.</summary>
-        private static readonly string[][] costTables =
+        internal static readonly string[][] costTables =
         {
             new[] { "GroupInspectionLaborCost", "L", "Labor", "Employee.EmployeeID", "HoursWorked" },
             new[] { "GroupInspectionVehicleCost", "V", "Vehicle", "Vehicle.ID", "QuantityUsed" },
@@ -702,8 +702,49 @@ namespace Welririx.AssetManagement
         }
     }
 
+    /// <summary>A cost record of a group inspection: added or updated, its total cost is its rate times its usage.</summary>
+    public class CostRecordComponent : ComponentBase
+    {
+        public override Result Add()
+        {
+            Result r = BeforeSave();
+            return r.IsSuccess ? base.Add() : r;
+        }
+
+        public override Result Update()
+        {
+            Result r = BeforeSave();
+            return r.IsSuccess ? base.Update() : r;
+        }
+
+        protected virtual Result BeforeSave()
+        {
+            string usage = GroupInspectionComponent.costTables.First(t => t[0] == Def.Table)[4];
+            Set("TotalCost", (decimal)Get("Rate", typeof(decimal)) * (decimal)(double)Get(usage, typeof(double)));
+            return Result.Success;
+        }
+    }
+
+    /// <summary>A contractor cost of a group inspection: saved with the key of the contractor its ID names.</summary>
+    public class GroupInspectionContractorCostComponent : CostRecordComponent
+    {
+        protected override Result BeforeSave()
+        {
+            ComponentBase contractor = Child("ContractorContact");
+            string id = Converter.CastToString(contractor.Get("ContractorId", typeof(string)));
+            contractor.Clear();
+            if (id.Length > 0)
+            {
+                Dictionary<string, object> row = Store.Find(contractor.Def.Table, "ContractorId", id);
+                if (row == null) return new Result(0x6f4c14, ResultSeverity.Error, "The contractor does not exist.");
+                contractor.Set("IdentityKey", row["IdentityKey"]);
+            }
+            return base.BeforeSave();
+        }
+    }
+
     /// <summary>A labour cost of a group inspection: its hours, checked against the days they are charged to.</summary>
-    public class GroupInspectionLaborCostComponent : ComponentBase
+    public class GroupInspectionLaborCostComponent : CostRecordComponent
     {
         /// <summary>The hours of one day of a charge: that day's share of the hours worked.</summary>
         public Result CalculateHoursWorked(double hoursWorked, double days, double percentageHours, ref double hoursRegular)
@@ -778,10 +819,27 @@ namespace Welririx.AssetManagement
     /// </summary>
     public class AssetControlApplet : Welririx.UI.Web.HostedFieldApplet, ICodeView
     {
+        private string box;
+
         void ICodeView.BuildView(System.Web.UI.Control container)
         {
             System.Web.UI.AttributeCollection wiring = ((System.Web.UI.WebControls.WebControl)container).Attributes;
-            container.Controls.Add(new EditBox { ID = container.ID + "_SearchEdit_ebID", Bind = Bind + ".ID", Popup = wiring["Popup"], ChangeRule = wiring["ChangeRule"] });
+            box = container.ID + "_SearchEdit_ebID";
+            container.Controls.Add(new EditBox { ID = box, Bind = Bind + ".ID", Popup = wiring["Popup"], ChangeRule = wiring["ChangeRule"] });
+        }
+
+        /// <summary>
+        /// Refuses an ID that names no unit of the field's kind, the one its cost is named after
+        /// (VehicleInspectionCost.Vehicle holds a vehicle), with the message on the field.
+        /// </summary>
+        internal override Result Validate()
+        {
+            string id = Converter.CastToString(Bound.GetProperty("ID")).Trim();
+            string kind = Bind.Substring(0, Bind.IndexOf("InspectionCost", StringComparison.Ordinal));
+            if (id.Length == 0 || Store.Find(kind, "ID", id) != null) return Result.Success;
+            SetValidationMessage(box, "There is no unit " + id + " of this kind.");
+            // The message stands on the field, so the refusal carries no text of its own.
+            return new Result(2, ResultSeverity.Error, "");
         }
 
         public Result ClearAssetControl()

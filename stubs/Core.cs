@@ -158,10 +158,10 @@ namespace Welririx.Core
 
     public static class DateUtils
     {
-        /// <summary>Fills days with the calendar days from start + offset, count + 1 days in all.</summary>
+        /// <summary>Fills days with the count calendar days from start + offset.</summary>
         public static Result GetDays(ref DateTime[] days, DateTime start, int offset, int count, bool flag1, bool flag2, bool flag3, CurrentUserInfo user)
         {
-            days = new DateTime[Math.Max(count, 0) + 1];
+            days = new DateTime[Math.Max(count, 0)];
             for (int i = 0; i < days.Length; i++)
             {
                 days[i] = start.Date.AddDays(offset + i);

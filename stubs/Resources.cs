@@ -90,6 +90,18 @@ namespace Welririx.Resources
         }
     }
 
+    /// <summary>A budget number: loaded by its code.</summary>
+    public class BudgetNumberComponent : ComponentBase
+    {
+        public override Result Load()
+        {
+            object code = Get("Code", typeof(string));
+            Clear();
+            Set("Code", code);
+            return LoadByID();
+        }
+    }
+
     /// <summary>The contractors, searched by ID from the field's value; hands back the chosen one's identity key, -1 for none.</summary>
     public class ContractorLookupApplet : StandInSearchApplet
     {

@@ -54,10 +54,11 @@ namespace Welririx.AssetManagement.Tests
         {
             Browser b = Open();
             object[] before = Costs("Labor");
-            b = Labour(b, "E100", "2026-11-10");
+            b = Labour(b.Set("ebRate", "45.50"), "E100", "2026-11-10");
             object added = Costs("Labor").Except(before).Single();
             Assert.Equal(Costs("Labor").Select(k => k.ToString()), b.Rows("gridLaborUsage"));
             Assert.Equal(8.0, Read("Labor", added, "HoursWorked"));
+            Assert.Equal(364m, Read("Labor", added, "TotalCost"));
             Assert.Equal("REG", Read("Labor", added, "PayType.Code"));
             Labour(b, "E100", "2026-11-11", "2026-11-13");
             Assert.Equal(before.Length + 4, Costs("Labor").Length);
@@ -83,10 +84,11 @@ namespace Welririx.AssetManagement.Tests
             Browser b = Open().Choose("DropDownBoxCostType", "LaborJobClass").Press("...", "editboxJobClassification");
             object[] before = Costs("Labor");
             Assert.Equal(new[] { "INSP", "TECH" }, b.Rows("grid"));
-            b = Charge(b.Tick("grid", "TECH").Press("Select").Set("editboxPayType", "OT").Set("editboxHoursWorked", "6"), "2026-11-10").Press("Add");
+            b = Charge(b.Tick("grid", "TECH").Press("Select").Set("editboxPayType", "OT").Set("editboxHoursWorked", "6").Set("ebRate", "52"), "2026-11-10").Press("Add");
             object added = Costs("Labor").Except(before).Single();
             Assert.Contains(added.ToString(), b.Rows("gridJobClassUsage"));
             Assert.Equal("TECH", Read("Labor", added, "JobClassification.Code"));
+            Assert.Equal(312m, Read("Labor", added, "TotalCost"));
             Assert.Equal("", Read("Labor", added, "Employee.EmployeeID"));
             Assert.Equal("", b.Value("editboxJobClassification"));
         }
@@ -145,11 +147,12 @@ namespace Welririx.AssetManagement.Tests
         {
             Browser b = Open().Press("Edit", "gridLaborUsage").Set("gcHoursWorked", "6").Press("Update");
             Assert.Equal(6.0, Read("Labor", 7001, "HoursWorked"));
+            Assert.Equal(273m, Read("Labor", 7001, "TotalCost"));
             b = b.Press("Edit", "gridLaborUsage").Set("gcEmployee", "").Set("gcJobClass", "").Press("Update");
             Assert.Contains("Enter an employee or a job class.", b.Text);
             b = b.Set("gcEmployee", "E101").Set("gcPayType", "").Press("Update");
             Assert.Contains("A value is required.", b.Text);
-            Assert.Contains("The hours worked do not fit in the days charged.", b.Set("gcPayType", "REG").Set("gcHoursWorked", "100").Press("Update").Text);
+            Assert.Contains("The hours worked do not fit in the days charged.", b.Set("gcPayType", "REG").Set("gcHoursWorked", "30").Press("Update").Text);
             Assert.Equal("E100", Read("Labor", 7001, "Employee.EmployeeID"));
         }
 

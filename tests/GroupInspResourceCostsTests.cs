@@ -45,6 +45,10 @@ namespace Welririx.AssetManagement.Tests
             Assert.Single(Costs());
             b = b.Press("Edit", "gridProfessionalUsage").Press("...", "gcContractor").Tick("grid", 9011).Press("Select");
             Assert.Equal("C-ACME", b.Value("gcContractor"));
+            b = b.Set("gcUsage", "3").Press("Update");
+            Assert.Equal(new object[] { 9011, 240m }, new[] { "ContractorContact.IdentityKey", "TotalCost" }.Select(p => Read(added, p)));
+            Assert.Contains("The contractor does not exist.", b.Press("Edit", "gridProfessionalUsage").Set("gcContractor", "C-NOPE").Press("Update").Text);
+            Assert.Equal(9011, Read(added, "ContractorContact.IdentityKey"));
         }
 
         [Fact]
@@ -85,7 +89,7 @@ namespace Welririx.AssetManagement.Tests
             Browser b = Service("M100", "10").Press("Add").Press("Edit", "gridProfessionalUsage").Set("gcRate", "99").Press("Update");
             Assert.Contains("The rate of a fixed-rate contract line item cannot be changed.", b.Text);
             b = b.Set("gcRate", "25").Set("gcUsage", "12").Press("Update");
-            Assert.Equal(12.0, Read(Costs().Single(), "Usage"));
+            Assert.Equal(new object[] { 12.0, 300m }, new[] { "Usage", "TotalCost" }.Select(p => Read(Costs().Single(), p)));
             b = b.Choose("DropDownBoxCostType", "Professional").Press("Edit", "gridProfessionalUsage");
             Assert.Contains("A cost under a contract cannot be edited here.", b.Text);
             Assert.DoesNotContain("value=\"Update\"", b.Html);

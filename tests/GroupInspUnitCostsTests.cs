@@ -37,7 +37,10 @@ namespace Welririx.AssetManagement.Tests
         [Fact]
         public void VehicleCostOfAUnitPickedInThePopupOrOfAType()
         {
-            Browser b = Open("Vehicle").Press("...", "AssetControl_VEH");
+            Browser b = Add(Open("Vehicle").Set("AssetControl_VEH_SearchEdit_ebID", "VEH-99"), "3");
+            Assert.Contains("There is no unit VEH-99 of this kind.", b.Text);
+            Assert.Empty(Costs("Vehicle"));
+            b = b.Set("AssetControl_VEH_SearchEdit_ebID", "").Press("...", "AssetControl_VEH");
             Assert.Equal(new[] { "4001", "4002" }, b.Rows("grid"));
             b = b.Tick("grid", 4001).Press("Select");
             Assert.Equal("VEH-10", b.Value("AssetControl_VEH_SearchEdit_ebID"));
@@ -61,6 +64,8 @@ namespace Welririx.AssetManagement.Tests
         [Fact]
         public void FleetEquipmentCostOfATypedUnitOrOfAType()
         {
+            Assert.Contains("There is no unit VEH-10 of this kind.", Add(Open("FleetEquipment").Set("AssetControl_FEQ_SearchEdit_ebID", "VEH-10"), "4").Text);
+            Assert.Empty(Costs("FleetEquipment"));
             Browser b = Open("FleetEquipment").Choose("AssetControl_FEQ_SearchEdit_ebID", "FEQ-20");
             Assert.Equal("300", b.Value("ebFEQCurrentUsage"));
             b = Add(b, "4");
@@ -117,11 +122,17 @@ namespace Welririx.AssetManagement.Tests
             b = b.Set("gcVehicle", "").Set("gcSourceBudgetNum", "B-999").Press("Update");
             Assert.Contains("The budget number does not exist.", b.Text);
             Assert.Equal(2.0, Read("Vehicle", Costs("Vehicle").Single(), "QuantityUsed"));
+            b = b.Set("gcSourceBudgetNum", "B-100").Set("gcDestBudgetNum", "B-200").Set("gcQuantityUsed", "4").Set("gcRate", "65").Press("Update");
+            Assert.Equal(new object[] { 8001, 8002, 260m }, new[] { "SourceBudgetKey.BudgetNumberKey", "DestinationBudgetKey.BudgetNumberKey", "TotalCost" }.Select(p => Read("Vehicle", Costs("Vehicle").Single(), p)));
             b = EditTypeRow("FleetEquipment", "ebEquipmentType", "GEN").Set("gcEquipment", "FEQ-99").Press("Update");
             Assert.Contains("The fleet equipment does not exist.", b.Text);
+            b.Set("gcEquipment", "").Set("gcUsage", "6").Set("gcRate", "27.5").Press("Update");
+            Assert.Equal(165m, Read("FleetEquipment", Costs("FleetEquipment").Single(), "TotalCost"));
             b = EditTypeRow("PlantEquipment", "ebEquipmentType", "PUMP").Set("gcEquipment", "PEQ-99").Press("Update");
             Assert.Contains("The plant equipment does not exist.", b.Text);
             Assert.Equal(1, Read("PlantEquipment", Costs("PlantEquipment").Single(), "EquipmentUnit.AssetKey"));
+            b.Set("gcEquipment", "").Set("gcUsage", "2.5").Set("gcRate", "44").Press("Update");
+            Assert.Equal(110m, Read("PlantEquipment", Costs("PlantEquipment").Single(), "TotalCost"));
         }
     }
 }
