@@ -1,8 +1,7 @@
 <%@ Control Language="C#" Inherits="Welririx.AssetManagement.GroupInspCostNewFleetEquipment" %>
 <wx:GroupBox runat="server" ID="groupCostFleetEq1" Text="Fleet equipment">
   <p><label>Unit</label> <wx:UserControlContainer runat="server" ID="AssetControl_FEQ" Applet="Welririx.AssetManagement.AssetControlApplet" Bind="FleetEquipmentInspectionCost.EquipmentUnit" Popup="EventAssetPopupFleetEQ" ChangeRule="OnFEQChange" /></p>
-  <p><label>Equipment type</label> <wx:EditBox runat="server" ID="ebEquipment" Bind="FleetEquipmentInspectionCost.EquipmentType.Code" />
-    <label>Type rate</label> <wx:Label runat="server" ID="lblTypeRate" Bind="FleetEquipmentInspectionCost.EquipmentType.Rate" /></p>
+  <p><label>Equipment type</label> <wx:EditBox runat="server" ID="ebEquipment" Bind="FleetEquipmentInspectionCost.EquipmentType.Code" /></p>
   <p><label>Current usage</label> <wx:EditBox runat="server" ID="ebFEQCurrentUsage" />
     <label>Total usage</label> <wx:EditBox runat="server" ID="editBoxTotalUsage" Bind="persist.HoursWorked" /></p>
   <p><label>Operator</label> <wx:EditBox runat="server" ID="editBoxOperator" Bind="FleetEquipmentInspectionCost.Operator.EmployeeID" /></p>

@@ -1,8 +1,7 @@
 <%@ Control Language="C#" %>
 <wx:GroupBox runat="server" ID="groupCostPlantEq1" Text="Plant equipment">
   <p><label>Unit</label> <wx:UserControlContainer runat="server" ID="AssetControl_PEQ" Applet="Welririx.AssetManagement.AssetControlApplet" Bind="PlantEquipmentInspectionCost.EquipmentUnit" Popup="EventAssetPopupPlantEQ" ChangeRule="OnPEQChange" /></p>
-  <p><label>Equipment type</label> <wx:EditBox runat="server" ID="ebEquipmentType" Bind="PlantEquipmentInspectionCost.EquipmentType.Code" />
-    <label>Type rate</label> <wx:Label runat="server" ID="lblTypeRate" Bind="PlantEquipmentInspectionCost.EquipmentType.Rate" /></p>
+  <p><label>Equipment type</label> <wx:EditBox runat="server" ID="ebEquipmentType" Bind="PlantEquipmentInspectionCost.EquipmentType.Code" /></p>
   <p><label>Current usage</label> <wx:EditBox runat="server" ID="ebPEQCurrentUsage" />
     <label>Total usage</label> <wx:EditBox runat="server" ID="editBoxTotalUsage" Bind="persist.HoursWorked" /></p>
   <p><label>Operator</label> <wx:EditBox runat="server" ID="editBoxOperator" Bind="PlantEquipmentInspectionCost.Operator.EmployeeID" /></p>

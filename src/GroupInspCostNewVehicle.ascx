@@ -1,8 +1,7 @@
 <%@ Control Language="C#" %>
 <wx:GroupBox runat="server" ID="groupCostVehicle1" Text="Vehicle">
   <p><label>Vehicle</label> <wx:UserControlContainer runat="server" ID="AssetControl_VEH" Applet="Welririx.AssetManagement.AssetControlApplet" Bind="VehicleInspectionCost.Vehicle" Popup="EventAssetPopupVeh" ChangeRule="OnVEHChange" /></p>
-  <p><label>Vehicle type</label> <wx:EditBox runat="server" ID="editBoxVehicleType" Bind="VehicleInspectionCost.VehicleType.Code" />
-    <label>Type rate</label> <wx:Label runat="server" ID="lblTypeRate" Bind="VehicleInspectionCost.VehicleType.Rate" /></p>
+  <p><label>Vehicle type</label> <wx:EditBox runat="server" ID="editBoxVehicleType" Bind="VehicleInspectionCost.VehicleType.Code" /></p>
   <p><label>Current usage</label> <wx:EditBox runat="server" ID="ebVEHCurrentUsage" />
     <label>Total usage</label> <wx:EditBox runat="server" ID="editBoxTotalUsage" Bind="persist.HoursWorked" /></p>
   <p><label>Operator</label> <wx:EditBox runat="server" ID="editBoxOperator" Bind="VehicleInspectionCost.Operator.EmployeeID" /></p>

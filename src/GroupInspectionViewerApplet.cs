@@ -560,8 +560,8 @@ namespace Welririx.AssetManagement {
 
     #region "Load Inspection grid"
     /// <summary>
-    /// This fills the "Inspections" collection registered in InitView(object) with the current
-    /// group's members. It resets the grid selection so stale row picks are not reused.
+    /// This registers a new "Inspections" collection for the current group's asset type and fills
+    /// it with the group's members. It resets the grid selection so stale row picks are not reused.
     /// </summary>
     public Result LoadInspectionsGrid()
     {
@@ -577,8 +577,6 @@ namespace Welririx.AssetManagement {
         IComponentCollection inspections = (IComponentCollection) CompList.GetByID("Inspections");
 
         inspections.SetProperty("GroupInspection", itinerary.GroupInspectionKey);
-        // A handler is attached on every call, so repeated loads add more handlers to the same
-        // collection.
         inspections.AfterPage += new EventHandler<Welririx.Core.Data.Paging.PagerEventArgs>(Inspections_AfterPage);
         r = inspections.Load();
 

@@ -951,13 +951,11 @@ namespace Welririx.Core.Data
     {
         public IDOperativeByCommonID(string moduleCode, string propertyPath, ComparisonOperator comparison, object value)
         {
-            ModuleCode = moduleCode;
             PropertyPath = propertyPath;
             Comparison = comparison;
             Value = value;
         }
 
-        internal string ModuleCode { get; private set; }
         internal string PropertyPath { get; private set; }
         internal ComparisonOperator Comparison { get; private set; }
         internal object Value { get; private set; }

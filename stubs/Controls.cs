@@ -431,7 +431,9 @@ namespace Welririx.UI.Web.Controls
         internal override void BuildView()
         {
             HtmlForm form = new HtmlForm { ID = "form" };
-            Controls.Add(new LiteralControl("<html><head><title>" + HttpUtility.HtmlEncode(Frame.View) + "</title></head><body>"));
+            LiteralControl head = new LiteralControl();
+            PreRender += (sender, e) => head.Text = "<html><head><title>" + HttpUtility.HtmlEncode(Title) + "</title></head><body>";
+            Controls.Add(head);
             Controls.Add(form);
             Controls.Add(new LiteralControl("</body></html>"));
             ICodeView code = Frame.Applet as ICodeView;

@@ -75,7 +75,6 @@ namespace Welririx.UI.Web
     {
         public VisualContext(object arg1, Controls.Page page, object arg3, string appletId, string moniker, object data)
         {
-            AppletID = appletId;
             Moniker = moniker;
             Data = data;
         }
@@ -86,7 +85,6 @@ namespace Welririx.UI.Web
             SourceID = RequestScope.Current == null ? null : RequestScope.Current.SourceID;
         }
 
-        internal string AppletID { get; private set; }
         internal string Moniker { get; private set; }
         public string SourceID { get; private set; }
         public string InstanceId { get; private set; }

@@ -90,13 +90,5 @@ namespace Welririx.AssetManagement.Tests
             Assert.Contains("ST-404 0 0 Y", b.Text);
             Assert.Contains("None of their assets has a length or area.", b.Text);
         }
-
-        [Fact]
-        public void LengthIsNotOfferedForAssetTypesWithoutLength()
-        {
-            Browser b = Open(1012);
-            Assert.DoesNotContain("Distribute costs by length", b.Html);
-            Assert.Contains("value=\"Distribute costs by area\"", b.Html);
-        }
     }
 }

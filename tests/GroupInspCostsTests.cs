@@ -104,14 +104,13 @@ namespace Welririx.AssetManagement.Tests
         }
 
         [Fact]
-        public void ToolGivesARowADay()
+        public void ToolCostsItsRateTimesTheQuantity()
         {
             Browser b = Open().Choose("DropDownBoxCostType", "Tool");
             object[] before = Costs("Tool");
-            b = Charge(b.Set("editboxTool", "CAM").Set("editBoxQuantityUsed", "3"), "2026-11-10", "2026-11-12").Press("Add");
+            b = Charge(b.Set("editboxTool", "CAM").Set("editBoxQuantityUsed", "3"), "2026-11-10").Press("Add");
             Assert.Equal(Costs("Tool").Select(k => k.ToString()), b.Rows("gridToolUsage"));
-            Assert.Equal(3, Costs("Tool").Except(before).Count());
-            Assert.All(Costs("Tool").Except(before), k => Assert.Equal(12.5m, Read("Tool", k, "TotalCost")));
+            Assert.Equal(37.5m, Read("Tool", Costs("Tool").Except(before).Single(), "TotalCost"));
         }
 
         [Fact]

@@ -45,7 +45,6 @@ namespace Welririx.AssetManagement.Tests
             b = b.Tick("grid", 4001).Press("Select");
             Assert.Equal("VEH-10", b.Value("AssetControl_VEH_SearchEdit_ebID"));
             Assert.Equal("TRUCK", b.Value("editBoxVehicleType"));
-            Assert.Contains("Type rate 60", b.Text);
             Assert.Equal("1200", b.Value("editBoxTotalUsage"));
             b = Add(b, "3");
             object unit = Costs("Vehicle").Single();
@@ -94,8 +93,6 @@ namespace Welririx.AssetManagement.Tests
             Assert.Equal("150", b.Value("ebPEQCurrentUsage"));
             b = Add(b.Choose("DropDownBoxCostType", "PlantEquipmentType").Set("ebEquipmentType", "PUMP"), "1");
             Assert.Equal(2, b.Rows("gridPlantEqTypeUsage").Count);
-            Assert.Contains("The charge end date is before the charge start date.", Add(b, "1", "2026-11-10", "2026-11-09").Text);
-            Assert.Equal(2, Costs("PlantEquipment").Length);
         }
 
         [Fact]

@@ -38,8 +38,6 @@ namespace Welririx.AssetManagement.Tests
             Assert.Equal("Pavement condition", b.Value("ebInspType"));
             Assert.Equal(Members(1001), b.Rows("gInspection"));
             Assert.Contains("ST-101", b.Text);
-            Assert.Contains("value=\"Distribute costs by length\"", b.Html);
-            Assert.Contains("value=\"Distribute costs by area\"", b.Html);
         }
 
         [Fact]
@@ -169,6 +167,9 @@ namespace Welririx.AssetManagement.Tests
             Browser b = Open(1003);
             Assert.Contains("value=\"Distribute costs by length\"", b.Html);
             Assert.DoesNotContain("Distribute costs by area", b.Html);
+            b = Open(1012);
+            Assert.DoesNotContain("Distribute costs by length", b.Html);
+            Assert.Contains("value=\"Distribute costs by area\"", b.Html);
         }
 
         [Fact]

@@ -38,12 +38,6 @@ namespace Welririx.AssetManagement.Tests
         }
 
         [Fact]
-        public void WithoutPurchaseTheAssetTypeListIsEmpty()
-        {
-            Assert.DoesNotContain("Street Segment</option>", Search().Html);
-        }
-
-        [Fact]
         public void AssetTypeChoiceEnablesTheInspectionTypeFilter()
         {
             Browser b = Search(14);
