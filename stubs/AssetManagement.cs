@@ -731,13 +731,13 @@ namespace Welririx.AssetManagement
         protected override Result BeforeSave()
         {
             ComponentBase contractor = Child("ContractorContact");
-            string id = Converter.CastToString(contractor.Get("ContractorId", typeof(string)));
+            IContactIdentity found = Store.New<IContactIdentity>();
+            found.ContractorId = Converter.CastToString(contractor.Get("ContractorId", typeof(string)));
             contractor.Clear();
-            if (id.Length > 0)
+            if (found.ContractorId.Length > 0)
             {
-                Dictionary<string, object> row = Store.Find(contractor.Def.Table, "ContractorId", id);
-                if (row == null) return new Result(0x6f4c14, ResultSeverity.Error, "The contractor does not exist.");
-                contractor.Set("IdentityKey", row["IdentityKey"]);
+                if (found.LoadByContractorId().IsNoDataFound) return new Result(0x6f4c14, ResultSeverity.Error, "The contractor does not exist.");
+                contractor.Set("IdentityKey", found.IdentityKey);
             }
             return base.BeforeSave();
         }

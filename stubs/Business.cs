@@ -378,6 +378,15 @@ namespace Welririx.Core.Business
             return Result.Success;
         }
 
+        /// <summary>Loads the record that has this component's value at path; the other values set on it do not count.</summary>
+        internal Result LoadBy(string path)
+        {
+            object value = Get(path, typeof(string));
+            Clear();
+            Set(path, value);
+            return LoadByID();
+        }
+
         public virtual Result Add()
         {
             if (Def == null) return Result.Error("Nothing to add to");

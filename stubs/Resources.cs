@@ -83,10 +83,7 @@ namespace Welririx.Resources
     {
         public Result LoadByContractorId()
         {
-            object id = Get("ContractorId", typeof(string));
-            Clear();
-            Set("ContractorId", id);
-            return Component.IsEmptyValue(id) ? Result.NoDataFound : LoadByID();
+            return LoadBy("ContractorId");
         }
     }
 
@@ -95,10 +92,7 @@ namespace Welririx.Resources
     {
         public override Result Load()
         {
-            object code = Get("Code", typeof(string));
-            Clear();
-            Set("Code", code);
-            return LoadByID();
+            return LoadBy("Code");
         }
     }
 
