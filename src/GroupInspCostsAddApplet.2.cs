@@ -173,18 +173,21 @@ namespace Welririx.AssetManagement
 					}
 					if (res.IsSuccess)
 					{
-						// After Update, the edited values are copied back into the collection item
-						// so the grid redraws from it. The vehicle, type and both budget
-						// components are copied one by one after the parent copy.
+						// After a successful Update, the edited values are copied back into the
+						// collection item so the grid redraws from it. The vehicle, type and both
+						// budget components are copied one by one after the parent copy.
 						res = InspVehicleCostNew.Update();
-						InspVehicleCostOld.CopyFrom(InspVehicleCostNew);
-						InspVehicleCostOld.Vehicle.CopyFrom(InspVehicleCostNew.Vehicle);
-						InspVehicleCostOld.VehicleType.CopyFrom(InspVehicleCostNew.VehicleType);
-						InspVehicleCostOld.SourceBudgetKey.CopyFrom(InspVehicleCostNew.SourceBudgetKey);
-						InspVehicleCostOld.DestinationBudgetKey.CopyFrom(InspVehicleCostNew.DestinationBudgetKey);
-						// The refresh comes last so the grid reads the collection item only after
-						// all copies are done.
-						state.Refresh(true); //refresh grid after updation
+						if (res.IsSuccess)
+						{
+							InspVehicleCostOld.CopyFrom(InspVehicleCostNew);
+							InspVehicleCostOld.Vehicle.CopyFrom(InspVehicleCostNew.Vehicle);
+							InspVehicleCostOld.VehicleType.CopyFrom(InspVehicleCostNew.VehicleType);
+							InspVehicleCostOld.SourceBudgetKey.CopyFrom(InspVehicleCostNew.SourceBudgetKey);
+							InspVehicleCostOld.DestinationBudgetKey.CopyFrom(InspVehicleCostNew.DestinationBudgetKey);
+							// The refresh comes last so the grid reads the collection item only after
+							// all copies are done.
+							state.Refresh(true); //refresh grid after updation
+						}
 					}
 				}
 			}
@@ -482,15 +485,18 @@ namespace Welririx.AssetManagement
                     }
                     if (res.IsSuccess)
                     {
-                        // The collection item receives the edited values, and its nested
-                        // components are copied one by one, before the grid refresh.
+                        // Once saved, the collection item receives the edited values, and its
+                        // nested components are copied one by one, before the grid refresh.
                         res = InspPlantEqCostNew.Update(); 
-                        InspPlantEqCostOld.CopyFrom(InspPlantEqCostNew);
-                        InspPlantEqCostOld.EquipmentUnit.CopyFrom(InspPlantEqCostNew.EquipmentUnit);
-                        InspPlantEqCostOld.EquipmentType.CopyFrom(InspPlantEqCostNew.EquipmentType);
-                        InspPlantEqCostOld.SourceBudgetKey.CopyFrom(InspPlantEqCostNew.SourceBudgetKey);
-                        InspPlantEqCostOld.DestinationBudgetKey.CopyFrom(InspPlantEqCostNew.DestinationBudgetKey);
-                        state.Refresh(true); //refresh grid after updation
+                        if (res.IsSuccess)
+                        {
+                            InspPlantEqCostOld.CopyFrom(InspPlantEqCostNew);
+                            InspPlantEqCostOld.EquipmentUnit.CopyFrom(InspPlantEqCostNew.EquipmentUnit);
+                            InspPlantEqCostOld.EquipmentType.CopyFrom(InspPlantEqCostNew.EquipmentType);
+                            InspPlantEqCostOld.SourceBudgetKey.CopyFrom(InspPlantEqCostNew.SourceBudgetKey);
+                            InspPlantEqCostOld.DestinationBudgetKey.CopyFrom(InspPlantEqCostNew.DestinationBudgetKey);
+                            state.Refresh(true); //refresh grid after updation
+                        }
                     }
                 }
             }

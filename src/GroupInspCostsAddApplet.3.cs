@@ -104,18 +104,21 @@ namespace Welririx.AssetManagement
 						}
 					}
 				}
-				// After Update, the changes are copied back into the collection item field by
-				// field. The nested unit, type and budget components are copied separately, after
-				// the top-level CopyFrom, and the grid is then refreshed from the collection.
-				if (result.IsSuccess)
+				// After a successful Update, the changes are copied back into the collection item
+				// field by field. The nested unit, type and budget components are copied separately,
+				// after the top-level CopyFrom, and the grid is then refreshed from the collection.
+				if (result.IsSuccess && eqUsageUpdateHolder != null)
 				{
 					result = eqUsageUpdate.Update();
-					eqUsageUpdateHolder.CopyFrom(eqUsageUpdate);
-					eqUsageUpdateHolder.EquipmentUnit.CopyFrom(eqUsageUpdate.EquipmentUnit);
-					eqUsageUpdateHolder.EquipmentType.CopyFrom(eqUsageUpdate.EquipmentType);
-					eqUsageUpdateHolder.SourceBudgetKey.CopyFrom(eqUsageUpdate.SourceBudgetKey);
-					eqUsageUpdateHolder.DestinationBudgetKey.CopyFrom(eqUsageUpdate.DestinationBudgetKey);
-					state.Refresh(true);
+					if (result.IsSuccess)
+					{
+						eqUsageUpdateHolder.CopyFrom(eqUsageUpdate);
+						eqUsageUpdateHolder.EquipmentUnit.CopyFrom(eqUsageUpdate.EquipmentUnit);
+						eqUsageUpdateHolder.EquipmentType.CopyFrom(eqUsageUpdate.EquipmentType);
+						eqUsageUpdateHolder.SourceBudgetKey.CopyFrom(eqUsageUpdate.SourceBudgetKey);
+						eqUsageUpdateHolder.DestinationBudgetKey.CopyFrom(eqUsageUpdate.DestinationBudgetKey);
+						state.Refresh(true);
+					}
 				}
 			}
 			return result;
@@ -387,13 +390,11 @@ namespace Welririx.AssetManagement
 												foundApprovedQty = true;
 												var grp = CompList.GetById<IGroupInspectionLaborCost>("persist");
 												// Dates equal to the null default mean "no limit"
-												// and are never compared. Only the date part of the
-												// rate is compared against the full charge
-												// timestamp, so a rate expiring on the charge day
-												// counts as expired when the charge has a later time
-												// of day.
+												// and are never compared. The expiry compares dates
+												// only, so a rate expiring on the charge day is still
+												// valid for a charge later that same day.
 												if (!rate.ExpireDate.Equals(NullDefault.DateTimeDefault) &&
-													(rate.ExpireDate.Date < grp.ChargeDateTime))
+													(rate.ExpireDate.Date < grp.ChargeDateTime.Date))
 													continue;
 												if (!rate.EffectiveDate.Equals(NullDefault.DateTimeDefault) &&
 													(rate.EffectiveDate.Date > grp.ChargeDateTime))
@@ -403,7 +404,7 @@ namespace Welririx.AssetManagement
 												// ends is skipped, so a rate must cover the whole
 												// period from ChargeDateTime to ChargeDateTimeEnd.
 												if (!rate.ExpireDate.Equals(NullDefault.DateTimeDefault) &&
-													(rate.ExpireDate.Date < grp.ChargeDateTimeEnd))
+													(rate.ExpireDate.Date < grp.ChargeDateTimeEnd.Date))
 												{
 													continue;
 												}

@@ -36,15 +36,16 @@ namespace Welririx.AssetManagement {
                 result += iGroupInspCost.LoadByKey();
 
                 // A non-numeric usage or rate cell is passed to Converter; the charge dates below
-                // are read with DateTime.Parse, which throws on an empty or unparsable cell rather
-                // than returning a failed Result.
+                // are read with DateTime.Parse, which throws on an unparsable cell rather than
+                // returning a failed Result. An empty charge-to cell leaves the end unset.
                 double qty = Converter.CastToDouble(gridState.UpdatedRows[0].Cells["gcUsage"].Value);
                 decimal rate = Converter.ConvertToDecimal(gridState.UpdatedRows[0].Cells["gcRate"].Value);
 
                 iGroupInspCost.ChargeDateTime =
                     DateTime.Parse(gridState.UpdatedRows[0].Cells["gcChargeFrom"].Value.ToString());
+                String chargeTo = gridState.UpdatedRows[0].Cells["gcChargeTo"].Value.ToString();
                 iGroupInspCost.ChargeDateTimeEnd =
-                    DateTime.Parse(gridState.UpdatedRows[0].Cells["gcChargeTo"].Value.ToString());
+                    chargeTo.Trim().Length == 0 ? NullDefault.DateTimeDefault : DateTime.Parse(chargeTo);
                 // Budget, comment and rate checks only run when the stored cost loaded; a failed
                 // load still leaves the dates assigned above on the in-memory component but
                 // nothing is saved.
@@ -83,10 +84,10 @@ namespace Welririx.AssetManagement {
                                 // A rate's expire or effective date equal to
                                 // NullDefault.DateTimeDefault means no limit on that side. The
                                 // rate must cover both the charge start and the charge end;
-                                // comparisons use the rate date at midnight, so a rate expiring on
-                                // the charge day is still valid for a charge later that same day.
+                                // expiry compares dates only, so a rate expiring on the charge
+                                // day is still valid for a charge later that same day.
                                 if (iServiceRate.ExpireDate != NullDefault.DateTimeDefault &&
-                                   iServiceRate.ExpireDate.Date < iGroupInspCost.ChargeDateTime) {
+                                   iServiceRate.ExpireDate.Date < iGroupInspCost.ChargeDateTime.Date) {
                                     continue;
                                 }
                                 if (iServiceRate.EffectiveDate != NullDefault.DateTimeDefault &&
@@ -94,7 +95,7 @@ namespace Welririx.AssetManagement {
                                     continue;
                                 }
                                 if (iServiceRate.ExpireDate != NullDefault.DateTimeDefault &&
-                                   iServiceRate.ExpireDate.Date < iGroupInspCost.ChargeDateTimeEnd) {
+                                   iServiceRate.ExpireDate.Date < iGroupInspCost.ChargeDateTimeEnd.Date) {
                                     continue;
                                 }
                                 // An unset charge end is not checked against the effective date,
@@ -383,7 +384,7 @@ namespace Welririx.AssetManagement {
                                 }
                                 else {
                                     // DS is NULL or has 0 tables, so clear the grid.
-                                    gridState.ClearData();
+                                    grid.ClearData();
                                 }
                             }
                         }

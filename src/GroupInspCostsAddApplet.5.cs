@@ -411,11 +411,11 @@ namespace Welririx.AssetManagement
 				DateTime chargeDateTime2 = inspectionLaborCost2.ChargeDateTime;
 				TimeSpan dateTimeTimeOfDay = chargeDateTime2.TimeOfDay;
 				// The default end time of 23:59:59.999 is applied only when both the start time
-				// and the date-range end have midnight as their time of day. The new value keeps
+				// and the end time have midnight as their time of day. The new value keeps
 				// the date part of the existing time-range end.
 				if (dateTimeTimeOfDay.Ticks == 0L)
 				{
-					DateTime chargeDateTimeEnd2 = inspectionLaborCost.ChargeDateTimeEnd;
+					DateTime chargeDateTimeEnd2 = inspectionLaborCost2.ChargeDateTimeEnd;
 					if (chargeDateTimeEnd2.TimeOfDay.Ticks == 0L)
 					{
 						inspectionLaborCost2.ChargeDateTimeEnd = new DateTime(inspectionLaborCost2.ChargeDateTimeEnd.Year, inspectionLaborCost2.ChargeDateTimeEnd.Month, inspectionLaborCost2.ChargeDateTimeEnd.Day, 23, 59, 59, 999);

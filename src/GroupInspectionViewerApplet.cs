@@ -425,11 +425,11 @@ namespace Welririx.AssetManagement {
                 {
                   inspBase.BeginTransaction("UpdateInsp");
                   inspBase.SetProperty("GroupInspection.GroupInspectionKey", itinerary.GroupInspectionKey);
-                  r += inspBase.Update();
+                  r2 = inspBase.Update();
+                  r += r2;
 
-                  // The check uses the running result. After one failure, every later inspection
-                  // is rolled back rather than committed.
-                  if (r.IsSuccess)
+                  // Each inspection is committed or rolled back on its own update's result.
+                  if (r2.IsSuccess)
                   {
                     r += inspBase.CommitTransaction("UpdateInsp");
                   }
@@ -828,7 +828,7 @@ namespace Welririx.AssetManagement {
                   
                   foreach (GridState.GridCell gc in row.Cells)
                   {
-                    string bindVal = gc.Column.Bind.ToString();
+                    string bindVal = Converter.CastToString(gc.Column.Bind);
 
                     if (at == 81 || at == 21 || at == 31 || at == 28 || at == 41)
                     {
@@ -2572,6 +2572,7 @@ namespace Welririx.AssetManagement {
                                                    (int) AssetType.WaterMiscellaneous, 
                                                    (int) AssetType.StormMiscellaneous, 
                                                    (int) AssetType.PlantMiscellaneous, 
+                                                   (int) AssetType.IndWasteMain, 
                                                    (int) AssetType.IndWasteMiscellaneous, 
                                                    (int) AssetType.IndWasteServiceLine, 
                                                    (int) AssetType.RailSegment, 

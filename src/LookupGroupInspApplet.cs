@@ -219,8 +219,8 @@ namespace Welririx.AssetManagement
             {
                 IGroupInspection GI = NewComponent<IGroupInspection>();
                 GI.GroupInspectionKey = key;
-                GI.LoadByKey();
-                r = r + GI.Delete(mode);
+                Result loaded = GI.LoadByKey();
+                r = r + (loaded.IsSuccess ? GI.Delete(mode) : loaded);
             }
             // The search is rerun after the deletes so the grid no longer shows deleted group
             // inspections.

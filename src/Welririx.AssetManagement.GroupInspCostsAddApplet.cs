@@ -87,7 +87,7 @@ namespace Welririx.AssetManagement {
                 result += feqColl.CommitTransaction(CostTransactionName);
 
                 //reload the collection of fleet equipment costs
-                result = feqColl.Load();
+                result += feqColl.Load();
 
                 //Call to update Labor usage
                 if (fleetUnitID.Length > 0) {
@@ -276,7 +276,7 @@ namespace Welririx.AssetManagement {
                 result += peqColl.CommitTransaction(CostTransactionName);
 
                 //reload the collection of plant equipment costs
-                result = peqColl.Load();
+                result += peqColl.Load();
 
                 //Call to update Labor usage
                 if (plantUnitID.Length > 0) {

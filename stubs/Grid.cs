@@ -101,6 +101,11 @@ namespace Welririx.UI.Web.Controls
             State.AddData(table, flag);
         }
 
+        public void ClearData()
+        {
+            State.ClearData();
+        }
+
         protected override void Render(HtmlTextWriter w)
         {
             GridState gs = State;

@@ -63,6 +63,8 @@ namespace Welririx.AssetManagement.Tests
             Labour(b, "E100", "2026-11-11", "2026-11-13");
             Assert.Equal(before.Length + 4, Costs("Labor").Length);
             Assert.Equal(new DateTime(2026, 11, 13), ((DateTime)Read("Labor", Costs("Labor").Max(), "ChargeDateTime")).Date);
+            Labour(b.Set("editboxWorkFrom", "00:00").Set("editboxWorkTo", "04:00"), "E100", "2026-11-20");
+            Assert.Equal(new DateTime(2026, 11, 20, 4, 0, 0), Read("Labor", Costs("Labor").Max(), "ChargeDateTimeEnd"));
         }
 
         [Fact]

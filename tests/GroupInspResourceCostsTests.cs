@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Xunit;
 
@@ -62,6 +63,8 @@ namespace Welririx.AssetManagement.Tests
             Assert.Equal(9032, Read(added, "ContractRate.RateKey"));
             Assert.Equal(9021, Read(added, "ContractLineItem.ContractLineItemKey"));
             Assert.Equal(250m, Read(added, "TotalCost"));
+            Service("M100", "10").Set("editboxChargeFrom", "2026-12-31 10:00").Press("Add");
+            Assert.Equal(new DateTime(2026, 12, 31), Read(Costs().Single(), "ChargeDateTime"));
         }
 
         [Fact]
@@ -90,6 +93,8 @@ namespace Welririx.AssetManagement.Tests
             Assert.Contains("The rate of a fixed-rate contract line item cannot be changed.", b.Text);
             b = b.Set("gcRate", "25").Set("gcUsage", "12").Press("Update");
             Assert.Equal(new object[] { 12.0, 300m }, new[] { "Usage", "TotalCost" }.Select(p => Read(Costs().Single(), p)));
+            b = b.Press("Edit", "gridProfessionalUsage").Set("gcChargeFrom", "2026-12-31 10:00").Press("Update");
+            Assert.Equal(new DateTime(2026, 12, 31, 10, 0, 0), Read(Costs().Single(), "ChargeDateTime"));
             b = b.Choose("DropDownBoxCostType", "Professional").Press("Edit", "gridProfessionalUsage");
             Assert.Contains("A cost under a contract cannot be edited here.", b.Text);
             Assert.DoesNotContain("value=\"Update\"", b.Html);

@@ -130,6 +130,12 @@ namespace Welririx.AssetManagement.Tests
             Assert.Equal(1, Read("PlantEquipment", Costs("PlantEquipment").Single(), "EquipmentUnit.AssetKey"));
             b.Set("gcEquipment", "").Set("gcUsage", "2.5").Set("gcRate", "44").Press("Update");
             Assert.Equal(110m, Read("PlantEquipment", Costs("PlantEquipment").Single(), "TotalCost"));
+            foreach (string[] kind in new[] { new[] { "Vehicle", "editBoxVehicleType", "TRUCK" }, new[] { "FleetEquipment", "ebEquipmentType", "GEN" }, new[] { "PlantEquipment", "ebEquipmentType", "PUMP" } })
+            {
+                b = EditTypeRow(kind[0], kind[1], kind[2]).Set("gcComments", "Edited meanwhile");
+                Browser.Site.Remove("Welririx.AssetManagement.GroupInspection" + kind[0] + "Cost", Costs(kind[0]).Single());
+                Assert.DoesNotContain("Edited meanwhile", b.Press("Update").Text);
+            }
         }
     }
 }

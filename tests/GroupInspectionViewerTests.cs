@@ -92,6 +92,10 @@ namespace Welririx.AssetManagement.Tests
             b.Tick("gLookupInsp", 5006).Press("Select");
             Assert.Equal(new[] { "5001", "5002", "5006" }, b.Rows("gInspection"));
             Assert.Equal(new[] { "5001", "5002", "5006" }, Members(1001));
+            b = Open(1001).Tick("gInspection", 5002).Press("Detach").Press("Add existing").Tick("gLookupInsp", 5002, 5006);
+            Browser.Site.Remove(StreetInspections, 5002);
+            b.Press("Select");
+            Assert.Equal(new[] { "5001", "5006" }, Members(1001));
         }
 
         [Fact]
