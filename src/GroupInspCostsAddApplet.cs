@@ -141,17 +141,17 @@ namespace Welririx.AssetManagement
 
 						//this is just for dummy saving as the grid does some data binding things in save click
 						//otherwise it will save the payperiod twice to the same component
-						IGroupInspectionLaborCost inspLabordummy = (IGroupInspectionLaborCost)NewComponent(typeof(IGroupInspectionLaborCost));
+						IGroupInspectionLaborCost chargeDateRange = (IGroupInspectionLaborCost)NewComponent(typeof(IGroupInspectionLaborCost));
 						// The two "persist" labour components are placeholders that the grid binds
 						// to on save. This keeps a save from writing the pay period twice into one
 						// cost component.
-						CompList.Add(inspLabordummy, "persist");
-						IGroupInspectionLaborCost inspLabordummy2 = (IGroupInspectionLaborCost)NewComponent(typeof(IGroupInspectionLaborCost));
-						CompList.Add(inspLabordummy2, "persist2");
+						CompList.Add(chargeDateRange, "persist");
+						IGroupInspectionLaborCost chargeTimeRange = (IGroupInspectionLaborCost)NewComponent(typeof(IGroupInspectionLaborCost));
+						CompList.Add(chargeTimeRange, "persist2");
 						// for some mysterious reason binding to dateCompleted gets short changed
 						// ie shows the user the component.detail.datecompleted instead
 						// ie this page can't find/update/bind to Grid Grid.Grid_0
-						inspLabordummy.ChargeDateTime = DateTime.Today;
+						chargeDateRange.ChargeDateTime = DateTime.Today;
 
 						// Get the usage group types
 						IUsageGroupTypeCollection tempGroupTypes = (IUsageGroupTypeCollection)NewComponent(typeof(IUsageGroupTypeCollection));
