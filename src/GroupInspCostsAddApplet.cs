@@ -244,9 +244,9 @@ namespace Welririx.AssetManagement
 		/// <summary>
 		/// This method will swap the UI/Page out of the views pane when the user selects a different cost drop-down option
 		/// </summary>
-		/// <param name="o">different cost type selected from ddl</param>
+		/// <param name="costType">different cost type selected from ddl</param>
 		/// <returns>result</returns>
-		private Result SwapDetailsPage(object o)
+		private Result SwapDetailsPage(object costType)
 		{
 			Result result = Result.Success;
 			bool findEnabled = false;
@@ -257,7 +257,7 @@ namespace Welririx.AssetManagement
 			IGroupInspectionContractorCost tempComp = (IGroupInspectionContractorCost)CompList.GetByID("ContractorInspectionCost");
 
 			//swap the proper page out of the first view pane
-			switch ((string)o)
+			switch ((string)costType)
 			{
 				case "ServiceContract":
 					// code that uses empCode as component value
@@ -620,7 +620,7 @@ namespace Welririx.AssetManagement
 				// throws here.
 				string toString = gs.UpdatedRows[0].Cells["gcDestBudgetNum"].Value.ToString();
 				string fromString = gs.UpdatedRows[0].Cells["gcSourceBudgetNum"].Value.ToString();
-				string vehString = gs.UpdatedRows[0].Cells["gcEquipment"].Value.ToString();
+				string equipmentString = gs.UpdatedRows[0].Cells["gcEquipment"].Value.ToString();
 
 				// Empty fields are skipped, so blank budget numbers and equipment are allowed.
 				// Only non-empty values that load no data are rejected.
@@ -646,10 +646,10 @@ namespace Welririx.AssetManagement
 						vResult += SetValidationMessage(gs.ID + "!gcSourceBudgetNum", LoadLocalString("InvalidBudgetNumber"));
 					}
 				}
-				if (vehString != "")
+				if (equipmentString != "")
 				{
 					IFleetEquipment fleetEq = (IFleetEquipment)NewComponent(typeof(IFleetEquipment));
-					fleetEq.ID = vehString;
+					fleetEq.ID = equipmentString;
 					vResult += fleetEq.LoadByID();
 					if (vResult.IsSuccess && vResult.IsNoDataFound)
 					{
@@ -673,7 +673,7 @@ namespace Welririx.AssetManagement
 				IBudgetNumber bn = (IBudgetNumber)NewComponent(typeof(IBudgetNumber));
 				string toString = gs.UpdatedRows[0].Cells["gcDestBudgetNum"].Value.ToString();
 				string fromString = gs.UpdatedRows[0].Cells["gcSourceBudgetNum"].Value.ToString();
-				string vehString = gs.UpdatedRows[0].Cells["gcEquipment"].Value.ToString();
+				string equipmentString = gs.UpdatedRows[0].Cells["gcEquipment"].Value.ToString();
 
 				if (toString != "")
 				{
@@ -695,10 +695,10 @@ namespace Welririx.AssetManagement
 						vResult += SetValidationMessage(gs.ID + "!gcSourceBudgetNum", LoadLocalString("InvalidBudgetNumber"));
 					}
 				}
-				if (vehString != "")
+				if (equipmentString != "")
 				{
 					IPlantEquipment plantEq = (IPlantEquipment)NewComponent(typeof(IPlantEquipment));
-					plantEq.ID = vehString;
+					plantEq.ID = equipmentString;
 					vResult += plantEq.LoadByID();
 					if (vResult.IsSuccess && vResult.IsNoDataFound)
 					{
@@ -793,16 +793,16 @@ namespace Welririx.AssetManagement
 					// day count passed to CalculateHoursWorked.
 					vResult += DateUtils.GetDays(ref datesWorked, serviceDateFrom, 0, dateDiff.Days, false, true, true, CurrentUser);
 
-					double hrs_regular = hoursWorked;
+					double regularHours = hoursWorked;
 
 					// Hours are recalculated only when both dates are set.
 					if (!Component.IsEmptyValue(serviceDateFrom) && !Component.IsEmptyValue(serviceDateTo))
 					{
 						ILaborCost tempCost = (ILaborCost)NewComponent(typeof(ILaborCost));
 						tempCost.JobClassification.Code = jobClass;
-						// hrs_regular starts as the full hours worked and is passed by ref to be
+						// regularHours starts as the full hours worked and is passed by ref to be
 						// recalculated. A failed calculation blocks the grid update.
-						vResult += tempCost.CalculateHoursWorked(hoursWorked, datesWorked.Length, 1, ref hrs_regular);
+						vResult += tempCost.CalculateHoursWorked(hoursWorked, datesWorked.Length, 1, ref regularHours);
 						if (!vResult.IsSuccess)
 						{
 							okToContinue = false;
@@ -855,15 +855,15 @@ namespace Welririx.AssetManagement
 					GridState state = info[0] as GridState;
 
 					//get the sub-level grids we'll need to act upon later
-					string tempGridName = base.GetDecoratedName("gridVehicleTypeUsage");
-					string tempGridName2 = base.GetDecoratedName("gridVehicleUsage");
+					string vehicleTypeGridName = base.GetDecoratedName("gridVehicleTypeUsage");
+					string vehicleGridName = base.GetDecoratedName("gridVehicleUsage");
 
 					// The vehicle-type grid takes precedence. The vehicle grid is used only when
 					// the type grid's name isn't found.
-					if (tempGridName != null)
-						vResult = SetVehicleFieldsAfterAssetInlinePopup(state, base.VContext.SourceID, tempGridName);
-					else if (tempGridName2 != null)
-						vResult = SetVehicleFieldsAfterAssetInlinePopup(state, base.VContext.SourceID, tempGridName2);
+					if (vehicleTypeGridName != null)
+						vResult = SetVehicleFieldsAfterAssetInlinePopup(state, base.VContext.SourceID, vehicleTypeGridName);
+					else if (vehicleGridName != null)
+						vResult = SetVehicleFieldsAfterAssetInlinePopup(state, base.VContext.SourceID, vehicleGridName);
 				}
 			}
 			return vResult;
