@@ -359,7 +359,7 @@ namespace Welririx.AssetManagement
 						contractorHolder.LoadByContractorId();
 						if (contractorHolder != null)
 						{
-							cleKey = (int)comp.ContractLineItem.ContractLineItemKey;
+							cleKey = comp.ContractLineItem.ContractLineItemKey;
 							if (cleKey > 1)
 							{
 								contractRateCol.Contract = contractHolder.ContractKey;

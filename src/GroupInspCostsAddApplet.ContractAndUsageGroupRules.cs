@@ -666,7 +666,7 @@ namespace Welririx.AssetManagement {
             }
             // Total cost is rate times quantity, e.g. 12.50 at 4 units gives 50.00; the double
             // round trip can introduce small rounding differences.
-            iExtraCost.TotalCost = (decimal)((double)(double)iExtraCost.Rate * iExtraCost.QuantityUsed);
+            iExtraCost.TotalCost = (decimal)((double)iExtraCost.Rate * iExtraCost.QuantityUsed);
             // Budget keys of 1 or less are treated as unset and stored as null.
             iExtraCost.DestinationBudgetKey = labor.DestinationBudgetKey.BudgetNumberKey > 1
                 ? labor.DestinationBudgetKey

@@ -538,7 +538,7 @@ namespace Welririx.AssetManagement
 				if (state.SelectedRows.Count > 0)
 				{
 					//set the code column of the grid, not the UI because it could be closed (asset group in an update row scenario)
-					vResult = this.SetControlValue((string)GetStateValue("BudgetControlID"), (object)state.SelectedRows[0].Cells.GetByInternalColumnID("Code").Value);
+					vResult = this.SetControlValue((string)GetStateValue("BudgetControlID"), state.SelectedRows[0].Cells.GetByInternalColumnID("Code").Value);
 				}
 			}
 			return vResult;
