@@ -395,28 +395,23 @@ namespace Welririx.AssetManagement
 			SaveStateValue("DateChargeTo", "Yes");
 			SaveStateValue("TimeCharge", "Yes");
 
-			DateTime chargeDateTimeEnd = inspectionLaborCost.ChargeDateTimeEnd;
 			// Zero ticks means DateTime.MinValue, i.e. no end date was entered. The end becomes a
 			// copy of the start, so the charge covers a single moment. For example, a start of
 			// 2:30 PM on the 5th gives an end of 2:30 PM on the 5th.
-			if (chargeDateTimeEnd.Ticks == 0L)
+			if (inspectionLaborCost.ChargeDateTimeEnd.Ticks == 0L)
 			{
 				inspectionLaborCost.ChargeDateTimeEnd = new DateTime(inspectionLaborCost.ChargeDateTime.Year, inspectionLaborCost.ChargeDateTime.Month, inspectionLaborCost.ChargeDateTime.Day, inspectionLaborCost.ChargeDateTime.Hour, inspectionLaborCost.ChargeDateTime.Minute, inspectionLaborCost.ChargeDateTime.Second, inspectionLaborCost.ChargeDateTime.Millisecond);
 				SaveStateValue("DateChargeTo", "No");
 			}
 
-			DateTime chargeDateTime = inspectionLaborCost.ChargeDateTime;
-			if (chargeDateTime.Ticks != 0L)
+			if (inspectionLaborCost.ChargeDateTime.Ticks != 0L)
 			{
-				DateTime chargeDateTime2 = inspectionLaborCost2.ChargeDateTime;
-				TimeSpan dateTimeTimeOfDay = chargeDateTime2.TimeOfDay;
 				// The default end time of 23:59:59.999 is applied only when both the start time
 				// and the end time have midnight as their time of day. The new value keeps
 				// the date part of the existing time-range end.
-				if (dateTimeTimeOfDay.Ticks == 0L)
+				if (inspectionLaborCost2.ChargeDateTime.TimeOfDay.Ticks == 0L)
 				{
-					DateTime chargeDateTimeEnd2 = inspectionLaborCost2.ChargeDateTimeEnd;
-					if (chargeDateTimeEnd2.TimeOfDay.Ticks == 0L)
+					if (inspectionLaborCost2.ChargeDateTimeEnd.TimeOfDay.Ticks == 0L)
 					{
 						inspectionLaborCost2.ChargeDateTimeEnd = new DateTime(inspectionLaborCost2.ChargeDateTimeEnd.Year, inspectionLaborCost2.ChargeDateTimeEnd.Month, inspectionLaborCost2.ChargeDateTimeEnd.Day, 23, 59, 59, 999);
 						SaveStateValue("TimeCharge", "No");
@@ -437,10 +432,7 @@ namespace Welririx.AssetManagement
 				// is still an error.
 				if (FromLaborCost)
 				{
-					DateTime chargeDateTime3 = inspectionLaborCost.ChargeDateTime;
-					DateTime date = chargeDateTime3.Date;
-
-					if (!date.Equals(inspectionLaborCost.ChargeDateTimeEnd.Date))
+					if (!inspectionLaborCost.ChargeDateTime.Date.Equals(inspectionLaborCost.ChargeDateTimeEnd.Date))
 					{
 						reportTimeError = false;
 					}
