@@ -421,7 +421,7 @@ namespace Welririx.AssetManagement
 
 			if (inspectionLaborCost.ChargeDateTimeEnd < inspectionLaborCost.ChargeDateTime)
 			{
-				result += new Result(3L, ResultSeverity.Error, LoadLocalString("ChargeToLessThanChargeFrom", new string[0]));
+				result += new Result((long)AppletErrorCode.DATESIncorrect, ResultSeverity.Error, LoadLocalString("ChargeToLessThanChargeFrom", new string[0]));
 			}
 
 			if (inspectionLaborCost2.ChargeDateTime > inspectionLaborCost2.ChargeDateTimeEnd)
@@ -440,7 +440,7 @@ namespace Welririx.AssetManagement
 
 				if (reportTimeError)
 				{
-					result += new Result(3L, ResultSeverity.Error, LoadLocalString("ChargeToLessThanChargeFromTime", new string[0]));
+					result += new Result((long)AppletErrorCode.DATESIncorrect, ResultSeverity.Error, LoadLocalString("ChargeToLessThanChargeFromTime", new string[0]));
 				}
 			}
 
