@@ -19,7 +19,7 @@ namespace Welririx.AssetManagement
 		{
 			Result result = Result.Success;
 
-			IGroupInspectionLaborCost       inspectionLaborCost       = CompList.GetById<IGroupInspectionLaborCost>("persist");
+			IGroupInspectionLaborCost       chargeDateRange           = CompList.GetById<IGroupInspectionLaborCost>("persist");
 			IGroupInspectionContractorCost  baseProUse                = CompList.GetById<IGroupInspectionContractorCost>("ContractorInspectionCost");
 
 			IGroupInspectionContractorCost  proUse                    = NewComponent<IGroupInspectionContractorCost>();
@@ -42,9 +42,9 @@ namespace Welririx.AssetManagement
 
 			// A rate entered on the form overrides the contractor's own rate. A zero rate means no
 			// rate was entered.
-			if (inspectionLaborCost.Rate != 0)
+			if (chargeDateRange.Rate != 0)
 			{
-				proUse.Rate                  = inspectionLaborCost.Rate;
+				proUse.Rate                  = chargeDateRange.Rate;
 			}
 			else
 			{
@@ -55,8 +55,8 @@ namespace Welririx.AssetManagement
 			proUse.TotalCost                 = proUse.Rate * (decimal)proUse.Usage;
 			// A budget key number of 1 or less is treated as no budget chosen, and the key is left
 			// null.
-			proUse.DestinationBudgetKey      = inspectionLaborCost.DestinationBudgetKey.BudgetNumberKey > 1 ? inspectionLaborCost.DestinationBudgetKey : null;
-			proUse.SourceBudgetKey           = inspectionLaborCost.SourceBudgetKey.BudgetNumberKey > 1 ? inspectionLaborCost.SourceBudgetKey : null;
+			proUse.DestinationBudgetKey      = chargeDateRange.DestinationBudgetKey.BudgetNumberKey > 1 ? chargeDateRange.DestinationBudgetKey : null;
+			proUse.SourceBudgetKey           = chargeDateRange.SourceBudgetKey.BudgetNumberKey > 1 ? chargeDateRange.SourceBudgetKey : null;
 			 
 			proUse.GroupInspection.GroupInspectionKey = GroupInspectionKey;
 	 
@@ -83,8 +83,8 @@ namespace Welririx.AssetManagement
 
 			IGroupInspectionContractorCostCollection serviceUseColl = CompList.GetById<IGroupInspectionContractorCostCollection>("ContractorInspectionCostCollection");
 
-			IGroupInspectionLaborCost       inspectionLaborCost       = CompList.GetById<IGroupInspectionLaborCost>("persist");
-			IGroupInspectionLaborCost       inspectionLaborCost2      = CompList.GetById<IGroupInspectionLaborCost>("persist2");
+			IGroupInspectionLaborCost       chargeDateRange           = CompList.GetById<IGroupInspectionLaborCost>("persist");
+			IGroupInspectionLaborCost       chargeTimeRange           = CompList.GetById<IGroupInspectionLaborCost>("persist2");
 
 			result                              = CheckChargeFields(true);
 			if (result.IsSuccess)
@@ -105,7 +105,7 @@ namespace Welririx.AssetManagement
 					// charge range it produces. All of those calls run inside the collection
 					// transaction opened just above, so a failure on any piece rolls back every
 					// piece.
-					result += ResourceUsageUtils.ResourceUsageDateAndTimeCosting(inspectionLaborCost.ChargeDateTime, inspectionLaborCost.ChargeDateTimeEnd, inspectionLaborCost2.ChargeDateTime, inspectionLaborCost2.ChargeDateTimeEnd, serviceParams, new ResourceUsageUtils.AddUsageRecord(AddContractedServicesUsageRecord), CurrentUser);
+					result += ResourceUsageUtils.ResourceUsageDateAndTimeCosting(chargeDateRange.ChargeDateTime, chargeDateRange.ChargeDateTimeEnd, chargeTimeRange.ChargeDateTime, chargeTimeRange.ChargeDateTimeEnd, serviceParams, new ResourceUsageUtils.AddUsageRecord(AddContractedServicesUsageRecord), CurrentUser);
 				}
 
 				if (result.IsSuccess)
@@ -125,13 +125,13 @@ namespace Welririx.AssetManagement
 			// not the add succeeded, so the screen fields go back to blank even after a failure.
 			if ((string)GetStateValue("DateChargeTo") == "No")
 			{
-				inspectionLaborCost.ChargeDateTimeEnd = DateTime.MinValue;
+				chargeDateRange.ChargeDateTimeEnd = DateTime.MinValue;
 			}
 			
 			if ((string)GetStateValue("TimeCharge") == "No")
 			{
-				inspectionLaborCost2.ChargeDateTime = DateTime.MinValue;
-				inspectionLaborCost2.ChargeDateTimeEnd = DateTime.MinValue;
+				chargeTimeRange.ChargeDateTime = DateTime.MinValue;
+				chargeTimeRange.ChargeDateTimeEnd = DateTime.MinValue;
 			}
 
 			return result;
@@ -141,7 +141,7 @@ namespace Welririx.AssetManagement
 		{
 			Result result                                   = Result.Success;
 
-			IGroupInspectionLaborCost       inspectionLaborCost       = CompList.GetById<IGroupInspectionLaborCost>("persist");
+			IGroupInspectionLaborCost       chargeDateRange           = CompList.GetById<IGroupInspectionLaborCost>("persist");
 			IGroupInspectionContractorCost  baseServiceUse            = CompList.GetById<IGroupInspectionContractorCost>("ContractorInspectionCost");
 			IGroupInspectionContractorCost  serviceUse                = NewComponent<IGroupInspectionContractorCost>();
 			serviceUse.CopyFrom(baseServiceUse);
@@ -170,18 +170,18 @@ namespace Welririx.AssetManagement
 
 			// The contract rate is used unless the line item has a variable rate and a nonzero
 			// rate was entered on the form. So a fixed-rate line always ignores the form rate.
-			if (inspectionLaborCost.Rate.Equals(0) || (!serviceParams.VariableRate))
+			if (chargeDateRange.Rate.Equals(0) || (!serviceParams.VariableRate))
 			{
 				serviceUse.Rate                             = serviceUse.ContractRate.Rate;
 			}
 			else
 			{
-				serviceUse.Rate                             = inspectionLaborCost.Rate;
+				serviceUse.Rate                             = chargeDateRange.Rate;
 			}
 
 			serviceUse.TotalCost                             = serviceUse.Rate * (decimal)serviceUse.Usage;
-			serviceUse.DestinationBudgetKey                  = inspectionLaborCost.DestinationBudgetKey.BudgetNumberKey > 1 ? inspectionLaborCost.DestinationBudgetKey : null;
-			serviceUse.SourceBudgetKey                       = inspectionLaborCost.SourceBudgetKey.BudgetNumberKey > 1 ? inspectionLaborCost.SourceBudgetKey : null;
+			serviceUse.DestinationBudgetKey                  = chargeDateRange.DestinationBudgetKey.BudgetNumberKey > 1 ? chargeDateRange.DestinationBudgetKey : null;
+			serviceUse.SourceBudgetKey                       = chargeDateRange.SourceBudgetKey.BudgetNumberKey > 1 ? chargeDateRange.SourceBudgetKey : null;
 
 			result += serviceUse.BeginTransaction("AddSCCost");
 			if (result.IsSuccess)
@@ -204,14 +204,14 @@ namespace Welririx.AssetManagement
 		{
 			Result result                           = Result.Success;
 
-			IGroupInspectionLaborCost       inspectionLaborCost       = CompList.GetById<IGroupInspectionLaborCost>("persist");
-			IGroupInspectionLaborCost       inspectionLaborCost2      = CompList.GetById<IGroupInspectionLaborCost>("persist2");
+			IGroupInspectionLaborCost       chargeDateRange           = CompList.GetById<IGroupInspectionLaborCost>("persist");
+			IGroupInspectionLaborCost       chargeTimeRange           = CompList.GetById<IGroupInspectionLaborCost>("persist2");
 
 			result                                  = CheckChargeFields(true);
 
 			if (result.IsSuccess)
 			{
-				result = AddNewVehicleUsage(vehicleID, vehicleType, operatorID, usage, totalUsage, comments, inspectionLaborCost.ChargeDateTime, inspectionLaborCost.ChargeDateTimeEnd, inspectionLaborCost2.ChargeDateTime, inspectionLaborCost2.ChargeDateTimeEnd);
+				result = AddNewVehicleUsage(vehicleID, vehicleType, operatorID, usage, totalUsage, comments, chargeDateRange.ChargeDateTime, chargeDateRange.ChargeDateTimeEnd, chargeTimeRange.ChargeDateTime, chargeTimeRange.ChargeDateTimeEnd);
 			}
 
 		   return result;
@@ -227,8 +227,8 @@ namespace Welririx.AssetManagement
 			Result result                           = Result.Success;
 			IGroupInspectionVehicleCostCollection   equipmentUseColl  = CompList.GetById<IGroupInspectionVehicleCostCollection>("VehicleInspectionCostCollection");
 
-			IGroupInspectionLaborCost               inspectionLaborCost       = CompList.GetById<IGroupInspectionLaborCost>("persist");
-			IGroupInspectionLaborCost               inspectionLaborCost2      = CompList.GetById<IGroupInspectionLaborCost>("persist2");
+			IGroupInspectionLaborCost               chargeDateRange           = CompList.GetById<IGroupInspectionLaborCost>("persist");
+			IGroupInspectionLaborCost               chargeTimeRange           = CompList.GetById<IGroupInspectionLaborCost>("persist2");
 
 			var equipmentParams                 = new ResourceUsageParams();
 			equipmentParams.EquipmentAssetID    = vehicleID;
@@ -262,13 +262,13 @@ namespace Welririx.AssetManagement
 
 			if ((string)GetStateValue("DateChargeTo") == "No")
 			{
-				inspectionLaborCost.ChargeDateTimeEnd        = DateTime.MinValue;
+				chargeDateRange.ChargeDateTimeEnd        = DateTime.MinValue;
 			}
 
 			if ((string)GetStateValue("TimeCharge") == "No")
 			{
-				inspectionLaborCost2.ChargeDateTime    = DateTime.MinValue;
-				inspectionLaborCost2.ChargeDateTimeEnd = DateTime.MinValue;
+				chargeTimeRange.ChargeDateTime    = DateTime.MinValue;
+				chargeTimeRange.ChargeDateTimeEnd = DateTime.MinValue;
 			}
 
 			return result;
@@ -282,7 +282,7 @@ namespace Welririx.AssetManagement
 		{
 			Result result                                   = Result.Success;
 
-			IGroupInspectionLaborCost       inspectionLaborCost       = CompList.GetById<IGroupInspectionLaborCost>("persist");
+			IGroupInspectionLaborCost       chargeDateRange           = CompList.GetById<IGroupInspectionLaborCost>("persist");
 			IGroupInspectionVehicleCost     baseEquipmentUse          = CompList.GetById<IGroupInspectionVehicleCost>("VehicleInspectionCost");
 			IGroupInspectionVehicleCost     equipmentUse              = NewComponent<IGroupInspectionVehicleCost>();
 			equipmentUse.CopyFrom(baseEquipmentUse);
@@ -333,9 +333,9 @@ namespace Welririx.AssetManagement
 			// type code is non-empty and not a single space, then the unit type rate of a real
 			// vehicle. If none of these applies, the rate keeps the value copied from the template
 			// row.
-			if (inspectionLaborCost.Rate != 0)
+			if (chargeDateRange.Rate != 0)
 			{
-				equipmentUse.Rate                            = inspectionLaborCost.Rate;
+				equipmentUse.Rate                            = chargeDateRange.Rate;
 			}
 			else if (equipmentUse.VehicleType != null && equipmentUse.VehicleType.Code.Length > 0 && !equipmentUse.VehicleType.Code.Equals(" "))
 			{
@@ -347,8 +347,8 @@ namespace Welririx.AssetManagement
 			}
 
 			equipmentUse.TotalCost                           = equipmentUse.Rate * (decimal)equipmentUse.QuantityUsed;
-			equipmentUse.DestinationBudgetKey                = inspectionLaborCost.DestinationBudgetKey.BudgetNumberKey > 1 ? inspectionLaborCost.DestinationBudgetKey : null;
-			equipmentUse.SourceBudgetKey                     = inspectionLaborCost.SourceBudgetKey.BudgetNumberKey > 1 ? inspectionLaborCost.SourceBudgetKey : null;
+			equipmentUse.DestinationBudgetKey                = chargeDateRange.DestinationBudgetKey.BudgetNumberKey > 1 ? chargeDateRange.DestinationBudgetKey : null;
+			equipmentUse.SourceBudgetKey                     = chargeDateRange.SourceBudgetKey.BudgetNumberKey > 1 ? chargeDateRange.SourceBudgetKey : null;
 
 			result                                          += equipmentUse.BeginTransaction("AddVEHCost");
 			if (result.IsSuccess)
@@ -387,8 +387,8 @@ namespace Welririx.AssetManagement
 		private Result CheckChargeFields(bool FromLaborCost)
 		{
 			Result result = Result.Success;
-			IGroupInspectionLaborCost inspectionLaborCost = CompList.GetById<IGroupInspectionLaborCost>("persist");
-			IGroupInspectionLaborCost inspectionLaborCost2 = CompList.GetById<IGroupInspectionLaborCost>("persist2");
+			IGroupInspectionLaborCost chargeDateRange = CompList.GetById<IGroupInspectionLaborCost>("persist");
+			IGroupInspectionLaborCost chargeTimeRange = CompList.GetById<IGroupInspectionLaborCost>("persist2");
 
 			// Both flags must be reset to "Yes" first. Otherwise a "No" left over from an earlier
 			// request would make the caller clear a range the user really entered.
@@ -398,33 +398,33 @@ namespace Welririx.AssetManagement
 			// Zero ticks means DateTime.MinValue, i.e. no end date was entered. The end becomes a
 			// copy of the start, so the charge covers a single moment. For example, a start of
 			// 2:30 PM on the 5th gives an end of 2:30 PM on the 5th.
-			if (inspectionLaborCost.ChargeDateTimeEnd.Ticks == 0L)
+			if (chargeDateRange.ChargeDateTimeEnd.Ticks == 0L)
 			{
-				inspectionLaborCost.ChargeDateTimeEnd = new DateTime(inspectionLaborCost.ChargeDateTime.Year, inspectionLaborCost.ChargeDateTime.Month, inspectionLaborCost.ChargeDateTime.Day, inspectionLaborCost.ChargeDateTime.Hour, inspectionLaborCost.ChargeDateTime.Minute, inspectionLaborCost.ChargeDateTime.Second, inspectionLaborCost.ChargeDateTime.Millisecond);
+				chargeDateRange.ChargeDateTimeEnd = new DateTime(chargeDateRange.ChargeDateTime.Year, chargeDateRange.ChargeDateTime.Month, chargeDateRange.ChargeDateTime.Day, chargeDateRange.ChargeDateTime.Hour, chargeDateRange.ChargeDateTime.Minute, chargeDateRange.ChargeDateTime.Second, chargeDateRange.ChargeDateTime.Millisecond);
 				SaveStateValue("DateChargeTo", "No");
 			}
 
-			if (inspectionLaborCost.ChargeDateTime.Ticks != 0L)
+			if (chargeDateRange.ChargeDateTime.Ticks != 0L)
 			{
 				// The default end time of 23:59:59.999 is applied only when both the start time
 				// and the end time have midnight as their time of day. The new value keeps
 				// the date part of the existing time-range end.
-				if (inspectionLaborCost2.ChargeDateTime.TimeOfDay.Ticks == 0L)
+				if (chargeTimeRange.ChargeDateTime.TimeOfDay.Ticks == 0L)
 				{
-					if (inspectionLaborCost2.ChargeDateTimeEnd.TimeOfDay.Ticks == 0L)
+					if (chargeTimeRange.ChargeDateTimeEnd.TimeOfDay.Ticks == 0L)
 					{
-						inspectionLaborCost2.ChargeDateTimeEnd = new DateTime(inspectionLaborCost2.ChargeDateTimeEnd.Year, inspectionLaborCost2.ChargeDateTimeEnd.Month, inspectionLaborCost2.ChargeDateTimeEnd.Day, 23, 59, 59, 999);
+						chargeTimeRange.ChargeDateTimeEnd = new DateTime(chargeTimeRange.ChargeDateTimeEnd.Year, chargeTimeRange.ChargeDateTimeEnd.Month, chargeTimeRange.ChargeDateTimeEnd.Day, 23, 59, 59, 999);
 						SaveStateValue("TimeCharge", "No");
 					}
 				}
 			}
 
-			if (inspectionLaborCost.ChargeDateTimeEnd < inspectionLaborCost.ChargeDateTime)
+			if (chargeDateRange.ChargeDateTimeEnd < chargeDateRange.ChargeDateTime)
 			{
 				result += new Result((long)AppletErrorCode.DATESIncorrect, ResultSeverity.Error, LoadLocalString("ChargeToLessThanChargeFrom", new string[0]));
 			}
 
-			if (inspectionLaborCost2.ChargeDateTime > inspectionLaborCost2.ChargeDateTimeEnd)
+			if (chargeTimeRange.ChargeDateTime > chargeTimeRange.ChargeDateTimeEnd)
 			{
 				bool reportTimeError = true;
 				// When the dates span more than one day, a time end before the time start is not
@@ -432,7 +432,7 @@ namespace Welririx.AssetManagement
 				// is still an error.
 				if (FromLaborCost)
 				{
-					if (!inspectionLaborCost.ChargeDateTime.Date.Equals(inspectionLaborCost.ChargeDateTimeEnd.Date))
+					if (!chargeDateRange.ChargeDateTime.Date.Equals(chargeDateRange.ChargeDateTimeEnd.Date))
 					{
 						reportTimeError = false;
 					}
@@ -453,8 +453,8 @@ namespace Welririx.AssetManagement
 
 			IGroupInspectionToolCostCollection toolUseColl = CompList.GetById<IGroupInspectionToolCostCollection>("ToolInspectionCostCollection");
 
-			IGroupInspectionLaborCost inspectionLaborCost = CompList.GetById<IGroupInspectionLaborCost>("persist");
-			IGroupInspectionLaborCost inspectionLaborCost2 = CompList.GetById<IGroupInspectionLaborCost>("persist2");
+			IGroupInspectionLaborCost chargeDateRange = CompList.GetById<IGroupInspectionLaborCost>("persist");
+			IGroupInspectionLaborCost chargeTimeRange = CompList.GetById<IGroupInspectionLaborCost>("persist2");
 
 			// Passing false makes an inverted time range an error even when the dates span several
 			// days.
@@ -469,7 +469,7 @@ namespace Welririx.AssetManagement
 				result += toolUseColl.BeginTransaction(CostTransactionName);
 				if (result.IsSuccess)
 				{
-					result += ResourceUsageUtils.ResourceUsageDateAndTimeCosting(inspectionLaborCost.ChargeDateTime, inspectionLaborCost.ChargeDateTimeEnd, inspectionLaborCost2.ChargeDateTime, inspectionLaborCost2.ChargeDateTimeEnd, toolParams, new ResourceUsageUtils.AddUsageRecord(AddToolUsageRecord), CurrentUser);
+					result += ResourceUsageUtils.ResourceUsageDateAndTimeCosting(chargeDateRange.ChargeDateTime, chargeDateRange.ChargeDateTimeEnd, chargeTimeRange.ChargeDateTime, chargeTimeRange.ChargeDateTimeEnd, toolParams, new ResourceUsageUtils.AddUsageRecord(AddToolUsageRecord), CurrentUser);
 				}
 
 				if (result.IsSuccess)
@@ -485,13 +485,13 @@ namespace Welririx.AssetManagement
 
 			if ((string)GetStateValue("DateChargeTo") == "No")
 			{
-				inspectionLaborCost.ChargeDateTimeEnd = DateTime.MinValue;
+				chargeDateRange.ChargeDateTimeEnd = DateTime.MinValue;
 			}
 
 			if ((string)GetStateValue("TimeCharge") == "No")
 			{
-				inspectionLaborCost2.ChargeDateTime = DateTime.MinValue;
-				inspectionLaborCost2.ChargeDateTimeEnd = DateTime.MinValue;
+				chargeTimeRange.ChargeDateTime = DateTime.MinValue;
+				chargeTimeRange.ChargeDateTimeEnd = DateTime.MinValue;
 			}
 
 			return result;
