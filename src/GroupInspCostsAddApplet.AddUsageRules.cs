@@ -347,7 +347,7 @@ namespace Welririx.AssetManagement
 					var contractRateCol = NewComponent<IServiceContractRateCollection>();
 					var rateKey = 0;
 					var cleKey = 1;
-					var isExceedContractMinMax = true;
+					var rateAccepted = true;
 					contractHolder.ContractID = comp.Contract.ContractID;
 					contractHolder.LoadByID();
 					// A ContractKey of 1 or less is treated as "no contract loaded", and the same
@@ -383,28 +383,28 @@ namespace Welririx.AssetManagement
 											// rate-range and cost checks. If no rate is in range,
 											// it ends false and the quantity or effective-rate
 											// message is shown instead.
-											isExceedContractMinMax = false;
+											rateAccepted = false;
 											if ((rate.ApprovedMinimumQuantity <= comp.Usage) &&
 												(rate.ApprovedMaximumQuantity >= comp.Usage))
 											{
 												foundApprovedQty = true;
-												var grp = CompList.GetById<IGroupInspectionLaborCost>("persist");
+												var chargeDateRange = CompList.GetById<IGroupInspectionLaborCost>("persist");
 												// Dates equal to the null default mean "no limit"
 												// and are never compared. The expiry compares dates
 												// only, so a rate expiring on the charge day is still
 												// valid for a charge later that same day.
 												if (!rate.ExpireDate.Equals(NullDefault.DateTimeDefault) &&
-													(rate.ExpireDate.Date < grp.ChargeDateTime.Date))
+													(rate.ExpireDate.Date < chargeDateRange.ChargeDateTime.Date))
 													continue;
 												if (!rate.EffectiveDate.Equals(NullDefault.DateTimeDefault) &&
-													(rate.EffectiveDate.Date > grp.ChargeDateTime))
+													(rate.EffectiveDate.Date > chargeDateRange.ChargeDateTime))
 													continue;
 												// The end-date check uses the same rule as the start
 												// date: a rate that expires before the charge period
 												// ends is skipped, so a rate must cover the whole
 												// period from ChargeDateTime to ChargeDateTimeEnd.
 												if (!rate.ExpireDate.Equals(NullDefault.DateTimeDefault) &&
-													(rate.ExpireDate.Date < grp.ChargeDateTimeEnd.Date))
+													(rate.ExpireDate.Date < chargeDateRange.ChargeDateTimeEnd.Date))
 												{
 													continue;
 												}
@@ -413,33 +413,33 @@ namespace Welririx.AssetManagement
 												// open-ended charge is judged on its start date
 												// alone. The expiry check above has no such guard.
 												if (!rate.EffectiveDate.Equals(NullDefault.DateTimeDefault) &&
-													((rate.EffectiveDate.Date > grp.ChargeDateTimeEnd) && (!grp.ChargeDateTimeEnd.Equals(NullDefault.DateTimeDefault))))
+													((rate.EffectiveDate.Date > chargeDateRange.ChargeDateTimeEnd) && (!chargeDateRange.ChargeDateTimeEnd.Equals(NullDefault.DateTimeDefault))))
 												{
 													continue;
 												}
 												foundEffectiveRate = true;
-												isExceedContractMinMax = true;
-												var proposedRate = comp.ContractLineItem.IsVariableRate;
+												rateAccepted = true;
+												var isVariableRate = comp.ContractLineItem.IsVariableRate;
 												var proposedRateValue = rate.Rate;
 
-												if (proposedRate && grp != null)
+												if (isVariableRate && chargeDateRange != null)
 												{
 													// On a variable-rate line item, a nonzero rate
 													// entered on the "persist" component replaces the
 													// contract rate. A zero keeps the contract rate.
 													// Either value must lie within the line item's
 													// minimum and maximum rate.
-													if (grp.Rate != 0)
-														proposedRateValue = grp.Rate;
+													if (chargeDateRange.Rate != 0)
+														proposedRateValue = chargeDateRange.Rate;
 													if (proposedRateValue < comp.ContractLineItem.MinimumRate || 
 														proposedRateValue > comp.ContractLineItem.MaximumRate)
 													{
-														isExceedContractMinMax = false;
+														rateAccepted = false;
 														result += OpenMessageBox(LoadLocalString("MinMaxRate", new string[0]));
 													}
 												}
 												
-												if (!isExceedContractMinMax)
+												if (!rateAccepted)
 													break;
 
 												// The approved cost range is inclusive on both ends
@@ -458,13 +458,13 @@ namespace Welririx.AssetManagement
 												// The first rate that matches on quantity and dates
 												// but fails the cost check ends the search. Later
 												// rates are not tried.
-												isExceedContractMinMax = false;
+												rateAccepted = false;
 												result += OpenMessageBox(LoadLocalString("MinMaxApprovedCost", new string[0]));
 												break;
 											}
 										}
 
-										if (isExceedContractMinMax)
+										if (rateAccepted)
 										{
 											result +=
 												AddNewContractedServicesUsage(
@@ -508,7 +508,7 @@ namespace Welririx.AssetManagement
 					// The grid is refreshed only when a rate was accepted. A rejected rate leaves
 					// the flag false, and a usage of zero or less leaves it at its initial true
 					// with nothing added.
-					if (result.IsSuccess && isExceedContractMinMax)
+					if (result.IsSuccess && rateAccepted)
 					{
 						UpdateCostsGrid("gridProfessionalUsage");
 					}
