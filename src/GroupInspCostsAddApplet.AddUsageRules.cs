@@ -74,7 +74,7 @@ namespace Welririx.AssetManagement
 					eqUsageUpdateHolder = (IGroupInspectionFleetEquipmentCost)tempFleetEquipmentHolder;
 					eqUsageUpdate.CopyFrom(eqUsageUpdateHolder);
 				}
-				if (result.IsSuccess && eqUsageUpdateHolder != null && result.IsSuccess)
+				if (result.IsSuccess && eqUsageUpdateHolder != null)
 				{
 					eqUsageUpdate.QuantityUsed = (double)state.UpdatedRows[0].Cells["gcUsage"].Value;
 					eqUsageUpdate.EquipmentType.Code = (string)state.UpdatedRows[0].Cells["gcEquipmentType"].Value;
