@@ -417,14 +417,14 @@ namespace Welririx.AssetManagement {
             Result result = Result.Success;
             Object myControl = GetControlValue(GetDecoratedName("gridUsageGroups"));
             if (myControl is GridState) {
-                GridState gridState2 = (GridState)myControl;
+                GridState gridState = (GridState)myControl;
                 // The editor key's first letter is the resource kind and the rest is the employee
                 // type; only "E" rows open a job class popup, and other kinds do nothing.
-                String key = (String)gridState2.EditorKey;
-                String tableProfile = key.Substring(0, 1);
+                String key = (String)gridState.EditorKey;
+                String resourceKind = key.Substring(0, 1);
 
                 String empType;
-                switch (tableProfile) {
+                switch (resourceKind) {
                     case "E":
                         // The calling control's id is kept in session so ReturnFromJobClass knows
                         // which field receives the chosen job class.
@@ -636,12 +636,12 @@ namespace Welririx.AssetManagement {
             double days, double percentageHours, ResourceUsageParams extraParams) {
             Result result = Result.Success;
 
-            IGroupInspectionExtraItemCost iMyExtra = CompList.GetById<IGroupInspectionExtraItemCost>("ExtraItemInspectionCost");
+            IGroupInspectionExtraItemCost extraItemDefaults = CompList.GetById<IGroupInspectionExtraItemCost>("ExtraItemInspectionCost");
             IGroupInspectionLaborCost labor = (IGroupInspectionLaborCost)CompList["persist"];
             IGroupInspectionExtraItemCost iExtraCost = CompList.GetById<IGroupInspectionExtraItemCost>("ExtraItemInspectionCost");
 
             // Get it into the list so we can save it
-            iExtraCost.CopyFrom(iMyExtra); // Pick up some defaults
+            iExtraCost.CopyFrom(extraItemDefaults); // Pick up some defaults
 
             double quantity = extraParams.Usage;
             // With positive days the quantity is spread by the day count and hour percentage;
