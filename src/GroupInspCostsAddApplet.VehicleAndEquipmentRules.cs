@@ -51,7 +51,7 @@ namespace Welririx.AssetManagement
 		public Result OnAssocPopupCloseVeh(params object[] keys)
 		{
 			Result res = Result.Success;
-			IGroupInspectionLaborCost iAct = CompList.GetById<IGroupInspectionLaborCost>("persist");
+			IGroupInspectionLaborCost persist = CompList.GetById<IGroupInspectionLaborCost>("persist");
 			// Only a GridState argument carries a selection. Anything else returns Success without
 			// touching the line.
 			if (keys.Length > 0 && keys[0] is GridState)
@@ -74,7 +74,7 @@ namespace Welririx.AssetManagement
 					// Hours worked is read only after the asset key is set, so Detail and UnitType
 					// refer to the newly picked vehicle. The type is then reloaded from that unit
 					// type code.
-					iAct.HoursWorked = ((IVehicle)iLine.Vehicle.Detail).TotalUsage;
+					persist.HoursWorked = ((IVehicle)iLine.Vehicle.Detail).TotalUsage;
 					iLine.VehicleType.Code = iLine.Vehicle.UnitType;
 					res = iLine.VehicleType.LoadByKey();
 				}
@@ -203,7 +203,7 @@ namespace Welririx.AssetManagement
 		{
 			Result result = Result.Success;
 			IGroupInspectionVehicleCost line = CompList.GetById<IGroupInspectionVehicleCost>("VehicleInspectionCost");
-			IGroupInspectionLaborCost iAct = CompList.GetById<IGroupInspectionLaborCost>("persist");  
+			IGroupInspectionLaborCost persist = CompList.GetById<IGroupInspectionLaborCost>("persist");  
 			if (ValidatePageControls())
 			{
 				result += ValidateChildApplets();
@@ -214,7 +214,7 @@ namespace Welririx.AssetManagement
 				{
 					// This is a unit-level usage line. It takes the chosen vehicle ID and the
 					// hours worked held on the "persist" component.
-					result = AddNewVehicleUsage(line.Vehicle.ID, line.VehicleType.Code, line.Operator.EmployeeID, line.QuantityUsed, iAct.HoursWorked, line.Comments);
+					result = AddNewVehicleUsage(line.Vehicle.ID, line.VehicleType.Code, line.Operator.EmployeeID, line.QuantityUsed, persist.HoursWorked, line.Comments);
 					if (result.IsSuccess)
 					{
 						UpdateCostsGrid("gridVehicleUsage");
@@ -378,7 +378,7 @@ namespace Welririx.AssetManagement
         public Result OnAssocPopupClosePlantEQ(params object[] keys)
         {
             Result res = Result.Success;
-            IGroupInspectionLaborCost iAct = CompList.GetById<IGroupInspectionLaborCost>("persist");
+            IGroupInspectionLaborCost persist = CompList.GetById<IGroupInspectionLaborCost>("persist");
             if (keys.Length > 0 && keys[0] is GridState)
             {
                 GridState state = (GridState)keys[0];
@@ -396,7 +396,7 @@ namespace Welririx.AssetManagement
                     }
                     // Hours worked for plant equipment comes from the selected unit's total usage
                     // and is later sent with unit-level usage lines.
-                    iAct.HoursWorked = ((IPlantEquipment)iLine.EquipmentUnit.Detail).TotalUsage;
+                    persist.HoursWorked = ((IPlantEquipment)iLine.EquipmentUnit.Detail).TotalUsage;
                     iLine.EquipmentType.Code = iLine.EquipmentUnit.UnitType;
                     res = iLine.EquipmentType.LoadByKey();
                 }
@@ -513,7 +513,7 @@ namespace Welririx.AssetManagement
         {
             Result result = Result.Success;
             IGroupInspectionPlantEquipmentCost line = CompList.GetById<IGroupInspectionPlantEquipmentCost>("PlantEquipmentInspectionCost");
-            IGroupInspectionLaborCost iAct = CompList.GetById<IGroupInspectionLaborCost>("persist");
+            IGroupInspectionLaborCost persist = CompList.GetById<IGroupInspectionLaborCost>("persist");
             if (ValidatePageControls())
             {
                 result += ValidateChildApplets();
@@ -522,7 +522,7 @@ namespace Welririx.AssetManagement
                 {
                     // A unit-level plant line uses the chosen unit ID and the hours worked from
                     // the "persist" component.
-                    result = AddNewPlantEquipmentUsage(line.EquipmentUnit.ID, line.EquipmentType.Code, line.Operator.EmployeeID, line.QuantityUsed, iAct.HoursWorked, line.Comments);
+                    result = AddNewPlantEquipmentUsage(line.EquipmentUnit.ID, line.EquipmentType.Code, line.Operator.EmployeeID, line.QuantityUsed, persist.HoursWorked, line.Comments);
                     if (result.IsSuccess)
                     {
                         UpdateCostsGrid("gridPlantEqUsage");
