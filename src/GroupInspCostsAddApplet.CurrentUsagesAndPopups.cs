@@ -134,7 +134,7 @@ namespace Welririx.AssetManagement
             // Both "persist" components are reset on every known cost type, so that budget keys
             // and the charge date from an earlier entry are not carried into the next one.
             IGroupInspectionLaborCost persist = CompList.GetById<IGroupInspectionLaborCost>("persist");
-            IGroupInspectionLaborCost persistDest = CompList.GetById<IGroupInspectionLaborCost>("persist2");
+            IGroupInspectionLaborCost persistTime = CompList.GetById<IGroupInspectionLaborCost>("persist2");
             string selectedUsageType = (string)GetControlValue("DropDownBoxCostType");
             // An unrecognised or missing cost type clears nothing and still returns success.
             switch (selectedUsageType)
@@ -143,7 +143,7 @@ namespace Welririx.AssetManagement
                     IGroupInspectionLaborCost laborCost = CompList.GetById<IGroupInspectionLaborCost>("LaborInspectionCost");
                     laborCost.Clear();
                     persist.Clear();
-                    persistDest.Clear();
+                    persistTime.Clear();
                     // After clearing, the charge date is set again to today, so a new entry starts
                     // out dated today rather than empty.
                     persist.ChargeDateTime = ServerApplication.GetDateToday();
@@ -153,7 +153,7 @@ namespace Welririx.AssetManagement
                     IGroupInspectionContractorCost contractorCost = CompList.GetById<IGroupInspectionContractorCost>("ContractorInspectionCost");
                     contractorCost.Clear();
                     persist.Clear();
-                    persistDest.Clear();
+                    persistTime.Clear();
                     persist.ChargeDateTime = ServerApplication.GetDateToday();
                     ClearBudgetNumbers();
                     break;
@@ -161,7 +161,7 @@ namespace Welririx.AssetManagement
                     IGroupInspectionExtraItemCost extraItemCost = CompList.GetById<IGroupInspectionExtraItemCost>("ExtraItemInspectionCost");
                     extraItemCost.Clear();
                     persist.Clear();
-                    persistDest.Clear();
+                    persistTime.Clear();
                     persist.ChargeDateTime = ServerApplication.GetDateToday();
                     ClearBudgetNumbers();
                     break;
@@ -169,7 +169,7 @@ namespace Welririx.AssetManagement
                     IGroupInspectionFleetEquipmentCost fleetEQCost = CompList.GetById<IGroupInspectionFleetEquipmentCost>("FleetEquipmentInspectionCost");
                     fleetEQCost.Clear();
                     persist.Clear();
-                    persistDest.Clear();
+                    persistTime.Clear();
                     persist.ChargeDateTime = ServerApplication.GetDateToday();
                     ClearBudgetNumbers();
                     // Only the equipment and vehicle types that use an asset picker also reset
@@ -182,7 +182,7 @@ namespace Welririx.AssetManagement
                     IGroupInspectionFleetEquipmentCost fleetEQCostType = CompList.GetById<IGroupInspectionFleetEquipmentCost>("FleetEquipmentInspectionCost");
                     fleetEQCostType.Clear();
                     persist.Clear();
-                    persistDest.Clear();
+                    persistTime.Clear();
                     persist.ChargeDateTime = ServerApplication.GetDateToday();
                     ClearBudgetNumbers();
                     break;
@@ -190,7 +190,7 @@ namespace Welririx.AssetManagement
                     laborCost = CompList.GetById<IGroupInspectionLaborCost>("LaborInspectionCost");
                     laborCost.Clear();
                     persist.Clear();
-                    persistDest.Clear();
+                    persistTime.Clear();
                     persist.ChargeDateTime = ServerApplication.GetDateToday();
                     ClearBudgetNumbers();
                     break;
@@ -199,7 +199,7 @@ namespace Welririx.AssetManagement
                     IGroupInspectionPlantEquipmentCost plantEQCost = CompList.GetById<IGroupInspectionPlantEquipmentCost>("PlantEquipmentInspectionCost");
                     plantEQCost.Clear();
                     persist.Clear();
-                    persistDest.Clear();
+                    persistTime.Clear();
                     persist.ChargeDateTime = ServerApplication.GetDateToday();
                     ClearBudgetNumbers();
                     ClearAssetControl();
@@ -209,7 +209,7 @@ namespace Welririx.AssetManagement
                     IGroupInspectionPlantEquipmentCost plantEQCostType = CompList.GetById<IGroupInspectionPlantEquipmentCost>("PlantEquipmentInspectionCost");
                     plantEQCostType.Clear();
                     persist.Clear();
-                    persistDest.Clear();
+                    persistTime.Clear();
                     persist.ChargeDateTime = ServerApplication.GetDateToday();
                     ClearBudgetNumbers();
                     break;
@@ -217,7 +217,7 @@ namespace Welririx.AssetManagement
                     IGroupInspectionContractorCost proCost = CompList.GetById<IGroupInspectionContractorCost>("ContractorInspectionCost");
                     proCost.Clear();
                     persist.Clear();
-                    persistDest.Clear();
+                    persistTime.Clear();
                     persist.ChargeDateTime = ServerApplication.GetDateToday();
                     ClearBudgetNumbers();
                     break;
@@ -225,7 +225,7 @@ namespace Welririx.AssetManagement
                     IGroupInspectionToolCost toolCost = CompList.GetById<IGroupInspectionToolCost>("ToolInspectionCost");
                     toolCost.Clear();
                     persist.Clear();
-                    persistDest.Clear();
+                    persistTime.Clear();
                     persist.ChargeDateTime = ServerApplication.GetDateToday();
                     ClearBudgetNumbers();
                     break;
@@ -233,7 +233,7 @@ namespace Welririx.AssetManagement
                     IGroupInspectionVehicleCost vehCost = CompList.GetById<IGroupInspectionVehicleCost>("VehicleInspectionCost");
                     vehCost.Clear();
                     persist.Clear();
-                    persistDest.Clear();
+                    persistTime.Clear();
                     persist.ChargeDateTime = ServerApplication.GetDateToday();
                     ClearBudgetNumbers();
                     ClearAssetControl();
@@ -243,7 +243,7 @@ namespace Welririx.AssetManagement
                     IGroupInspectionVehicleCost vehCostType = CompList.GetById<IGroupInspectionVehicleCost>("VehicleInspectionCost");
                     vehCostType.Clear();
                     persist.Clear();
-                    persistDest.Clear();
+                    persistTime.Clear();
                     persist.ChargeDateTime = ServerApplication.GetDateToday();
                     ClearBudgetNumbers();
                     break;
