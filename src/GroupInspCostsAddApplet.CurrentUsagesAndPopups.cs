@@ -314,8 +314,7 @@ namespace Welririx.AssetManagement
                 GridState gridState = (GridState)parameters[0];
                 if (gridState.SelectedRows.Count > 0)
                 {
-                    string Code = gridState.SelectedRows[0].Cells.GetByInternalColumnID("Code").Value.ToString();
-                    r += SetControlValueContaining("editboxJobClassification", Code);
+                    r += SetControlValueContaining("editboxJobClassification", gridState.SelectedRows[0].Cells.GetByInternalColumnID("Code").Value.ToString());
                 }
             }
             return r;
@@ -364,10 +363,9 @@ namespace Welririx.AssetManagement
         public Result OnGridColumnContractorPopup()
         {
             Result result = Result.Success;
-            String CurrentSourceId = this.VContext.SourceID;
             // Saves which grid cell opened the popup, because the close handler runs on a later
             // request and needs it to know which control to fill.
-            this.SaveStateValue("SV_SourceId", CurrentSourceId);
+            this.SaveStateValue("SV_SourceId", this.VContext.SourceID);
             result = CallChildApplet("Welririx.Resources.ContractorLookupApplet", new Welririx.UI.Web.Events.EventDelegate(OnGridColumnContractorPopupClosed), "");
             return result;
         }
