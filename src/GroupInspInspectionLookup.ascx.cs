@@ -219,7 +219,7 @@ namespace Welririx.AssetManagement
             wheres.Add(new IDOperativeByCommonID(strAssetMoniker,
                                                 strTable + ".GroupInspection.GroupInspectionKey",
                                                 ComparisonOperator.Equals,
-                                                (int)1));
+                                                1));
 
             return base.PerformSearch(wheres, substitute);
         }

@@ -477,7 +477,7 @@ namespace Welririx.AssetManagement {
         {
           int inspKey = Converter.CastToInt(row.Cells["gridInspKey"].Value);
           IComponent inspBase = NewComponent(m_InspMoniker);
-          inspBase.SetProperty("InspectionNumber", Welririx.Core.Converter.CastToInt(inspKey));
+          inspBase.SetProperty("InspectionNumber", inspKey);
           // This assignment replaces earlier results. The outcome returned reflects the last
           // selected row plus the final grid reload.
           r = inspBase.LoadByKey();
@@ -810,7 +810,7 @@ namespace Welririx.AssetManagement {
               {
                 // The asset key comes from the first column whose binding ends in ".AssetKey". A
                 // row without such a column keeps the previous result.
-                if (gc.Column.Bind != null && gc.Column.Bind.ToString().Length > 0 && gc.Column.Bind.ToString().EndsWith(".AssetKey"))
+                if (gc.Column.Bind != null && gc.Column.Bind.Length > 0 && gc.Column.Bind.EndsWith(".AssetKey"))
                 {
                   assetGroup.Asset.AssetKey = Converter.CastToInt(gc.Value);
                   r = assetGroup.Asset.LoadByKey();
@@ -969,7 +969,7 @@ namespace Welririx.AssetManagement {
         {
           int inspKey = Converter.CastToInt(row.Cells["gridInspKey"].Value);
           IComponent inspBase = NewComponent(m_InspMoniker);
-          inspBase.SetProperty("InspectionNumber", Welririx.Core.Converter.CastToInt(inspKey));
+          inspBase.SetProperty("InspectionNumber", inspKey);
           // Each row overwrites the result, so only the last row's load result reaches the caller
           // if no applet is opened.
           r = inspBase.LoadByKey();
@@ -1124,7 +1124,7 @@ namespace Welririx.AssetManagement {
             {
               foreach (GridState.GridCell cell in row.Cells)
               {
-                if (((System.Web.UI.Control) (cell.Column)).ID != null && cell.Column.Bind.CompareTo("gcSummaryOrdinal") == 0)
+                if (cell.Column.ID != null && cell.Column.Bind.CompareTo("gcSummaryOrdinal") == 0)
                 {
                   keys.Add(cell.Value.ToString());
                   break;
@@ -1290,7 +1290,7 @@ namespace Welririx.AssetManagement {
 
           // The type, table and count are saved before the confirm box, because
           // ReturnFromDistSummary reads all three back from state.
-          SaveStateValue(m_SVDISTTYPE, (DistributionType) DistributionType.ByEntity);
+          SaveStateValue(m_SVDISTTYPE, DistributionType.ByEntity);
           SaveStateValue(m_SVDISTDT, inspectionDt);
           SaveStateValue(m_SVLENGTH, selectedTotal);
 
@@ -1379,7 +1379,7 @@ namespace Welririx.AssetManagement {
         {
           IGroupInspection itinerary = CompList.GetById<IGroupInspection>(m_GroupInsp);
 
-          SaveStateValue(m_SVDISTTYPE, (DistributionType) DistributionType.ByLength);
+          SaveStateValue(m_SVDISTTYPE, DistributionType.ByLength);
           SaveStateValue(m_SVDISTDT, inspectionDt);
           SaveStateValue(m_SVLENGTH, selected);
 
@@ -1425,7 +1425,7 @@ namespace Welririx.AssetManagement {
 
       // The distribution type is saved here and again below. The first save happens even when no
       // row is selected.
-      SaveStateValue(m_SVDISTTYPE, (DistributionType) DistributionType.ByArea);
+      SaveStateValue(m_SVDISTTYPE, DistributionType.ByArea);
 
       #region "Initialize dataTable to pass to Distribute Costs Applet"
 
@@ -1484,7 +1484,7 @@ namespace Welririx.AssetManagement {
         {
           IGroupInspection itinerary = CompList.GetById<IGroupInspection>(m_GroupInsp);
 
-          SaveStateValue(m_SVDISTTYPE, (DistributionType) DistributionType.ByArea);
+          SaveStateValue(m_SVDISTTYPE, DistributionType.ByArea);
           SaveStateValue(m_SVDISTDT, inspectionDt);
           SaveStateValue(m_SVLENGTH, selected);
 
