@@ -823,7 +823,7 @@ namespace Welririx.AssetManagement {
 
                 // For these type codes, extra identifying columns from the lookup row are copied
                 // onto the item. Other types keep only the asset key.
-                if ((at == 81) || (at == 21) || (at == 31) || (at == 28) || (at == 68) || (at == 89) || (at == 41) || (at==96) || (at==100))
+                if ((at == 81) || (at == 21) || (at == 31) || (at == 28) || (at == 68) || (at == 89) || (at == 41) || (at==96) || (at == (int) AssetType.RainRoadway))
                 {
                   
                   foreach (GridState.GridCell gc in row.Cells)
@@ -845,10 +845,10 @@ namespace Welririx.AssetManagement {
                         assetGroup.Asset.ID2 = Converter.CastToString(gc.Value);
                     }
 
-                    else if (at == 100)
+                    else if (at == (int) AssetType.RainRoadway)
                     {
-                      // For code 100, the from and to feet and the roadway feature are read from
-                      // the lookup columns. OnSaveAssetInsps later uses the feet for RainRoadway.
+                      // For RainRoadway, the from and to feet and the roadway feature are read from
+                      // the lookup columns. OnSaveAssetInsps later uses the feet.
                       if (bindVal.EndsWith("fromFt"))
                         assetGroup.FeetFromEntity = Converter.CastToDouble(gc.Value);
                       else if (bindVal.EndsWith("toFt"))
