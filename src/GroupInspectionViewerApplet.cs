@@ -605,9 +605,7 @@ namespace Welririx.AssetManagement {
 
     void Inspections_AfterPage(object sender, Welririx.Core.Data.Paging.PagerEventArgs e)
     {
-      IComponentCollection colln = e.Pager as IComponentCollection;
-
-      FormatInspections(colln);
+      FormatInspections(e.Pager as IComponentCollection);
 
     }
     /// <summary>
@@ -1035,8 +1033,7 @@ namespace Welririx.AssetManagement {
           {
             foreach (ItemConfigElement el in sectionConfig.Menu.Items)
             {
-              int accessId = el.AccessId;
-              if (CurrentUser.HasAccess(accessId))
+              if (CurrentUser.HasAccess(el.AccessId))
               {
                 hasResourceAccess = true;
                 break;
