@@ -246,15 +246,15 @@ namespace Welririx.AssetManagement {
     /// </summary>
     private void SetMonikers()
     {
-      EditBox ebAssInspMoniker = FindControl<EditBox>("ebAssigned");
-      if (ebAssInspMoniker != null)
+      EditBox ebAssigned = FindControl<EditBox>("ebAssigned");
+      if (ebAssigned != null)
       {
-        ebAssInspMoniker.Moniker = m_InspMoniker;
+        ebAssigned.Moniker = m_InspMoniker;
       }      
-      EditBox ebRespInspMoniker = FindControl<EditBox>("ebResp");
-      if (ebRespInspMoniker != null)
+      EditBox ebResp = FindControl<EditBox>("ebResp");
+      if (ebResp != null)
       {
-        ebRespInspMoniker.Moniker = m_InspMoniker;
+        ebResp.Moniker = m_InspMoniker;
       }      
       EditBox ebInitBy = FindControl<EditBox>("ebInitBy");
       if (ebInitBy != null)
