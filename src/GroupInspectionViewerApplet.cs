@@ -1092,11 +1092,11 @@ namespace Welririx.AssetManagement {
     #region "clear  grid selections"
     public void ClearResourceUsageGridSelections()
     {
-      GridState selectedRows = (GridState) GetControlValContaining(GetDecoratedName("gResourceUsage"));
-      if (selectedRows != null)
+      GridState state = (GridState) GetControlValContaining(GetDecoratedName("gResourceUsage"));
+      if (state != null)
       {
-        selectedRows.ClearSelections();
-        selectedRows.Refresh(true);
+        state.ClearSelections();
+        state.Refresh(true);
       }
     }
     #endregion
@@ -1108,16 +1108,16 @@ namespace Welririx.AssetManagement {
     private List<string> GetSelectedKeys()
     {
       List<string> keys = null;
-      string resUsage = GetDecoratedName("gResourceUsage");
-      if (resUsage != null)
+      string gridName = GetDecoratedName("gResourceUsage");
+      if (gridName != null)
       {
-        GridState selectedRows = GetControlValue(resUsage) as GridState;
-        if (selectedRows != null)
+        GridState state = GetControlValue(gridName) as GridState;
+        if (state != null)
         {
-          if (selectedRows.SelectedRows.Count > 0)
+          if (state.SelectedRows.Count > 0)
           {
             keys = new List<string>();
-            foreach (GridState.GridRow row in selectedRows.SelectedRows)
+            foreach (GridState.GridRow row in state.SelectedRows)
             {
               foreach (GridState.GridCell cell in row.Cells)
               {
