@@ -167,7 +167,7 @@ namespace Welririx.AssetManagement {
       else
       {
         string inspectionTypeString = "";
-        r = GetInspectionTypes(out inspectionTypeString);
+        r = GetInspectionTypeName(out inspectionTypeString);
         EditBox ebInspType = (EditBox) FindControl("ebInspType");
 
         if (ebInspType != null)
@@ -312,7 +312,7 @@ namespace Welririx.AssetManagement {
         if (r.IsSuccess)
         {
           string inspectionTypeString = "";
-          r = GetInspectionTypes(out inspectionTypeString);
+          r = GetInspectionTypeName(out inspectionTypeString);
           SetControlValue("ebInspType", inspectionTypeString);
           IGroupInspection itinerary = (IGroupInspection) CompList.GetByID(m_GroupInsp);
 
@@ -340,7 +340,7 @@ namespace Welririx.AssetManagement {
         if (r.IsSuccess)
         {
           string inspectionTypeString = "";
-          r = GetInspectionTypes(out inspectionTypeString);
+          r = GetInspectionTypeName(out inspectionTypeString);
           SetControlValue("ebInspType", inspectionTypeString);
           IGroupInspection itinerary = (IGroupInspection) CompList.GetByID(m_GroupInsp);
 
@@ -641,10 +641,10 @@ namespace Welririx.AssetManagement {
     /// This looks up the display name of the group's inspection type through the "S" type table. On
     /// failure the out value is still read from the component.
     /// </summary>
-    private Result GetInspectionTypes(out string InspType)
+    private Result GetInspectionTypeName(out string typeName)
     {
       Result r = Result.Success;
-      string str = "";
+      string name = "";
 
       IGroupInspection itinerary = (IGroupInspection) CompList.GetByID(m_GroupInsp);
 
@@ -656,10 +656,10 @@ namespace Welririx.AssetManagement {
         r = inspType.LoadByKey();
 
 
-        str = inspType.GetProperty("InspectionType").ToString();
+        name = inspType.GetProperty("InspectionType").ToString();
       }
 
-      InspType = str;
+      typeName = name;
       return r;
     }
 
