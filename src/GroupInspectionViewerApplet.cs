@@ -785,20 +785,20 @@ namespace Welririx.AssetManagement {
         {
           // New item keys start above 1000 and above the highest existing key. With existing keys
           // 1001 and 1004, the next two picks get 1005 and 1006.
-          int i = 0;
-          int k = 1000;
+          int order = 0;
+          int lastKey = 1000;
           foreach (IAssetGroupItem asg in groupAssets)
           {
-            if (asg.GroupItemKey > k)
+            if (asg.GroupItemKey > lastKey)
             {
-              k = asg.GroupItemKey;
+              lastKey = asg.GroupItemKey;
             }
           }
           foreach (GridState.GridRow row in selects.SelectedRows)
           {
             // Order is one-based and follows the current count. With three items already listed,
             // the next one gets order 4.
-            i = groupAssets.Count;
+            order = groupAssets.Count;
             r = Result.Success;
             IAssetGroupItem assetGroup = (IAssetGroupItem) NewComponent("Welririx.AssetManagement.AssetGroupItem");
             if (assetGroup != null)
@@ -858,9 +858,9 @@ namespace Welririx.AssetManagement {
                 }
 
                 // to handle multi select
-                assetGroup.GroupItemKey = ++k;
+                assetGroup.GroupItemKey = ++lastKey;
 
-                assetGroup.ComponentOrder = ++i;
+                assetGroup.ComponentOrder = ++order;
 
                 groupAssets.Add(assetGroup);
               }
