@@ -228,7 +228,7 @@ namespace Welririx.AssetManagement
         public override Result SelectRecord()
         {
             Result r = Result.Success;
-            string strVal = "";
+            string inspectionNumbers = "";
             GridState Gstate = (GridState)this.GetControlValueContaining("gLookupInsp");
             // If no rows are selected, the view stays open and the method returns success.
             if (Gstate.SelectedRows.Count > 0)
@@ -237,10 +237,10 @@ namespace Welririx.AssetManagement
                 {
                     // Selected inspection numbers are joined with ":", e.g. 12 and 15 give
                     // "12:15". The final separator is removed below.
-                    strVal = strVal + currentRow.Cells["InspectionNumber"].Value.ToString() + ":";
+                    inspectionNumbers = inspectionNumbers + currentRow.Cells["InspectionNumber"].Value.ToString() + ":";
                 }
-                strVal = strVal.Substring(0,strVal.Length -1);
-                return CloseModalView(true, strVal);
+                inspectionNumbers = inspectionNumbers.Substring(0,inspectionNumbers.Length -1);
+                return CloseModalView(true, inspectionNumbers);
             }
             return r;
         }
