@@ -222,7 +222,7 @@ namespace Welririx.AssetManagement
                         if (TableMoniker != null && TableMoniker.Length > 0)
                         {
                             IComponent assetInspType =
-                                (IComponent)NewComponent(TableMoniker);
+                                NewComponent(TableMoniker);
 
                             if (assetInspType != null)
                             {
@@ -277,7 +277,7 @@ namespace Welririx.AssetManagement
                 string TableMoniker2 = BaseClassUtil.GetAssetInspectionTableMoniker(_assetType, "S");
                 if (TableMoniker2 != null && TableMoniker2.Length > 0)
                 {
-                    IComponent assetInsp = (IComponent)NewComponent(TableMoniker2);
+                    IComponent assetInsp = NewComponent(TableMoniker2);
                     if (assetInsp != null)
                     {
                         CompList.Add(assetInsp, "Inspection");
@@ -335,7 +335,7 @@ namespace Welririx.AssetManagement
                             {
                                 CompList.Add(assetInspCol, "Inspections");
                             }
-                            IComponent assetInsp = (IComponent)NewComponent(TableMoniker2);
+                            IComponent assetInsp = NewComponent(TableMoniker2);
                             if (assetInsp != null)
                             {
                                 CompList.Add(assetInsp, "Inspection");
@@ -555,7 +555,7 @@ namespace Welririx.AssetManagement
                             if (TableMoniker2 != null && TableMoniker2.Length > 0)
                             {
                                 IComponent assetInspType =
-                                    (IComponent)NewComponent(TableMoniker2);
+                                    NewComponent(TableMoniker2);
 
                                 if (assetInspType != null)
                                 {
@@ -612,7 +612,7 @@ namespace Welririx.AssetManagement
 
                                     foreach (IAssetGroupItem ent in assetList)
                                     {
-                                        IComponent assetInspection = (IComponent)NewComponent(TableMoniker2);
+                                        IComponent assetInspection = NewComponent(TableMoniker2);
                                         assetInspection.SetProperty("InspectionType.InspectionTypeKey", inspsTypeKey);
                                         assetInspection.SetProperty("ScheduledDateTime", inspsScheduledDateTime);
                                         assetInspection.SetProperty("Responsibility.Code", inspsResponsibility);
@@ -704,7 +704,7 @@ namespace Welririx.AssetManagement
                     if (TableMoniker2 != null && TableMoniker2.Length > 0)
                     {
                         IComponent assetInspType =
-                            (IComponent)NewComponent(TableMoniker2);
+                            NewComponent(TableMoniker2);
 
                         if (assetInspType != null)
                         {
@@ -866,7 +866,7 @@ namespace Welririx.AssetManagement
                             // any message.
                             if (itemRes.IsSuccess && !itemRes.IsNoDataFound)
                             {
-                                int typeKey = ((IAssetType)newItem.Asset.AssetType).AssetType;
+                                int typeKey = newItem.Asset.AssetType.AssetType;
                                 // For these asset type keys, extra grid columns are copied onto
                                 // the item: unit IDs and the parallel line number, ID2, or the
                                 // linear from/to feet and roadway feature, depending on the type.
@@ -1027,7 +1027,7 @@ namespace Welririx.AssetManagement
                         {
                             // New inspections use the table moniker captured when the page was
                             // initialised, so m_Moniker must already be set when this runs.
-                            IComponent assetInspection = (IComponent)NewComponent(m_Moniker);
+                            IComponent assetInspection = NewComponent(m_Moniker);
                             assetInspection.SetProperty("InspectionType.InspectionTypeKey", inspsTypeKey);
                             assetInspection.SetProperty("ScheduledDateTime", inspsScheduledDateTime);
                             assetInspection.SetProperty("Responsibility.Code", inspsResponsibility);
@@ -1115,9 +1115,9 @@ namespace Welririx.AssetManagement
                 // inspection type.
                 res = CallChildApplet("Welririx.AssetManagement.GroupInspInspectionLookupApplet",
                                         new EventDelegate(AfterLookupInsp),
-                                        (int)groupInsp.AssetType.AssetType,
+                                        groupInsp.AssetType.AssetType,
                                         "Service",
-                                        (int)groupInsp.InspectionType);
+                                        groupInsp.InspectionType);
             }
 
             return res;
@@ -1147,7 +1147,7 @@ namespace Welririx.AssetManagement
                         string[] inspNums = ((string)parms[0]).Split(':');
                         foreach (string sInspNum in inspNums)
                         {
-                            IComponent insp = (IComponent)NewComponent(m_Moniker);
+                            IComponent insp = NewComponent(m_Moniker);
                             if (insp != null)
                             {
                                 insp.SetProperty("InspectionNumber", Converter.CastToInt(sInspNum));
