@@ -274,22 +274,22 @@ namespace Welririx.AssetManagement
 
                 // This page always uses the "S" table moniker. The moniker is remembered so that
                 // later saves and the lookup edit boxes use the same inspection table.
-                string TableMoniker2 = BaseClassUtil.GetAssetInspectionTableMoniker(_assetType, "S");
-                if (TableMoniker2 != null && TableMoniker2.Length > 0)
+                string TableMoniker = BaseClassUtil.GetAssetInspectionTableMoniker(_assetType, "S");
+                if (TableMoniker != null && TableMoniker.Length > 0)
                 {
-                    IComponent assetInsp = NewComponent(TableMoniker2);
+                    IComponent assetInsp = NewComponent(TableMoniker);
                     if (assetInsp != null)
                     {
                         CompList.Add(assetInsp, "Inspection");
                     }
 
-                    IComponentCollection assetInspCol = (IComponentCollection)NewComponent(TableMoniker2 + "Collection");
+                    IComponentCollection assetInspCol = (IComponentCollection)NewComponent(TableMoniker + "Collection");
                     if (assetInspCol != null)
                     {
                         CompList.Add(assetInspCol, "Inspections");
                     }
 
-                    m_Moniker = TableMoniker2;
+                    m_Moniker = TableMoniker;
                     SetMonikers();
                 }
             }
@@ -326,16 +326,16 @@ namespace Welririx.AssetManagement
                     IGroupInspection groupInsp = (IGroupInspection)CompList.GetByID(m_GROUPINSP);
                     if (groupInsp != null)
                     {
-                        string TableMoniker2 = BaseClassUtil.GetAssetInspectionTableMoniker(_assetType, groupInsp.InspectionSource.ToString());
-                        if (TableMoniker2 != null && TableMoniker2.Length > 0)
+                        string TableMoniker = BaseClassUtil.GetAssetInspectionTableMoniker(_assetType, groupInsp.InspectionSource.ToString());
+                        if (TableMoniker != null && TableMoniker.Length > 0)
                         {
-                            m_Moniker = TableMoniker2;
-                            IComponentCollection assetInspCol = (IComponentCollection)NewComponent(TableMoniker2 + "Collection");
+                            m_Moniker = TableMoniker;
+                            IComponentCollection assetInspCol = (IComponentCollection)NewComponent(TableMoniker + "Collection");
                             if (assetInspCol != null)
                             {
                                 CompList.Add(assetInspCol, "Inspections");
                             }
-                            IComponent assetInsp = NewComponent(TableMoniker2);
+                            IComponent assetInsp = NewComponent(TableMoniker);
                             if (assetInsp != null)
                             {
                                 CompList.Add(assetInsp, "Inspection");
@@ -551,11 +551,11 @@ namespace Welririx.AssetManagement
                             Inspections != null)
                         {
                             string inspType = GetControlValue("ebInspType").ToString();
-                            string TableMoniker2 = BaseClassUtil.GetAssetInspectionTypeTableMoniker(_assetType, "S");
-                            if (TableMoniker2 != null && TableMoniker2.Length > 0)
+                            string TableMoniker = BaseClassUtil.GetAssetInspectionTypeTableMoniker(_assetType, "S");
+                            if (TableMoniker != null && TableMoniker.Length > 0)
                             {
                                 IComponent assetInspType =
-                                    NewComponent(TableMoniker2);
+                                    NewComponent(TableMoniker);
 
                                 if (assetInspType != null)
                                 {
@@ -589,7 +589,7 @@ namespace Welririx.AssetManagement
 
                                 if (valid)
                                 {
-                                    TableMoniker2 = BaseClassUtil.GetAssetInspectionTableMoniker(_assetType, "S");
+                                    TableMoniker = BaseClassUtil.GetAssetInspectionTableMoniker(_assetType, "S");
 
                                     // The shared scheduling, staff and project values are read
                                     // once from the single "Inspection" template component, then
@@ -612,7 +612,7 @@ namespace Welririx.AssetManagement
 
                                     foreach (IAssetGroupItem ent in assetList)
                                     {
-                                        IComponent assetInspection = NewComponent(TableMoniker2);
+                                        IComponent assetInspection = NewComponent(TableMoniker);
                                         assetInspection.SetProperty("InspectionType.InspectionTypeKey", inspsTypeKey);
                                         assetInspection.SetProperty("ScheduledDateTime", inspsScheduledDateTime);
                                         assetInspection.SetProperty("Responsibility.Code", inspsResponsibility);
@@ -700,11 +700,11 @@ namespace Welririx.AssetManagement
                 {
                     groupInsp.InspectionSource = AssetInspectionSource.GroupInspection;
                     string inspType = GetControlValue("ebInspType").ToString();
-                    string TableMoniker2 = BaseClassUtil.GetAssetInspectionTypeTableMoniker(_assetType, "S");
-                    if (TableMoniker2 != null && TableMoniker2.Length > 0)
+                    string TableMoniker = BaseClassUtil.GetAssetInspectionTypeTableMoniker(_assetType, "S");
+                    if (TableMoniker != null && TableMoniker.Length > 0)
                     {
                         IComponent assetInspType =
-                            NewComponent(TableMoniker2);
+                            NewComponent(TableMoniker);
 
                         if (assetInspType != null)
                         {
@@ -747,14 +747,14 @@ namespace Welririx.AssetManagement
             Result res = Result.Success;
             IComponentCollection Inspections = (IComponentCollection)CompList.GetByID("Inspections");
 
-            string TableMoniker2 = BaseClassUtil.GetAssetInspectionTypeTableMoniker(_assetType, "S");
-            if (TableMoniker2 != null && TableMoniker2.Length > 0)
+            string TableMoniker = BaseClassUtil.GetAssetInspectionTypeTableMoniker(_assetType, "S");
+            if (TableMoniker != null && TableMoniker.Length > 0)
             {
                 // The inspections are kept in state before going back, and the inspection type
                 // component is dropped from the list.
                 SaveStateValue("_Inspections", Inspections);
                 // Remove existing Asset Type Inspection Type collection
-                CompList.RemoveByID(TableMoniker2);
+                CompList.RemoveByID(TableMoniker);
                 res += SetViewPage(PagePath + "/CreateGroupInspection.aspx");
             }
 
