@@ -417,10 +417,10 @@ namespace Welririx.AssetManagement
         {
             Result res = Result.Success;
 
-            string inSpTypeValue = (string)GetControlValue(VContext.SourceID);
+            string inspTypeValue = (string)GetControlValue(VContext.SourceID);
             res = CallChildApplet("Welririx.AssetManagement.InspectionTypePopupApplet",
                 new EventDelegate(InspectionTypePopupClosed),
-                new Object[] { _assetType, inSpTypeValue });
+                new Object[] { _assetType, inspTypeValue });
 
             return res;
         }
