@@ -635,7 +635,7 @@ namespace Welririx.AssetManagement
                                         // Linear from/to positions apply only to asset type 100,
                                         // and they come from the feet captured when that asset was
                                         // picked.
-                                        if (_assetType == 100)
+                                        if (_assetType == (int)AssetType.RainRoadway)
                                         {
                                             assetInspection.SetProperty("LinearFromFeet", ent.FeetFromEntity);
                                             // Meters are derived from feet at 0.3048 per foot. For
@@ -913,7 +913,7 @@ namespace Welririx.AssetManagement
                                                 newItem.Asset.ID2 = Converter.CastToString(gc.Value);
                                             }
                                         }
-                                        else if (typeKey == 100)
+                                        else if (typeKey == (int)AssetType.RainRoadway)
                                         {
                                             if (bindMoniker.EndsWith("fromFt"))
                                             {
@@ -1047,7 +1047,7 @@ namespace Welririx.AssetManagement
 
                             assetInspection.SetProperty("Asset.AssetKey", ent.Asset.AssetKey);
 
-                            if (_assetType == 100)
+                            if (_assetType == (int)AssetType.RainRoadway)
                             {
                                 assetInspection.SetProperty("LinearFromFeet", ent.FeetFromEntity);
                                 assetInspection.SetProperty("LinearFromMeters", ent.FeetFromEntity * .3048);
