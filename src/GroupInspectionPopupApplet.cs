@@ -75,8 +75,8 @@ namespace Welririx.AssetManagement
         {
             // The direct int cast requires both keys to be saved first; a missing or non-int value
             // throws here.
-            _AssetType = (int)((Welririx.UI.Web.Applet)this).GetStateValue("AssetType");
-            _GroupInspNum = (int)((Welririx.UI.Web.Applet)this).GetStateValue("GroupInspNum");
+            _AssetType = (int)GetStateValue("AssetType");
+            _GroupInspNum = (int)GetStateValue("GroupInspNum");
             return base.RetrieveStateSettings();
         }
 
@@ -139,7 +139,7 @@ namespace Welririx.AssetManagement
                     EditBox ebGroupNbr = FindControl<EditBox>("SearchEdit_EditBox1");
                     if (ebGroupNbr != null)
                     {
-                        ((System.Web.UI.WebControls.TextBox)ebGroupNbr).Text = _GroupInspNum.ToString();
+                        ebGroupNbr.Text = _GroupInspNum.ToString();
                     }
                 }
             }
