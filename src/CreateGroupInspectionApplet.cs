@@ -99,8 +99,7 @@ namespace Welririx.AssetManagement
 
         public override Result InitView()
         {
-            Result res = SetViewPage(PageUrl);
-            return res;
+            return SetViewPage(PageUrl);
         }
 
         /// <summary>
