@@ -119,8 +119,7 @@ namespace Welririx.AssetManagement
                 }
 
                 // The blank item is added last so "" can be selected to mean no asset type filter.
-                DropDownItem ddiList = new DropDownItem("", "", "");
-                ddbAssetType.AddItem(ddiList);
+                ddbAssetType.AddItem(new DropDownItem("", "", ""));
 
                 // Example: _AssetType 7 selects the item with value "7"; 1 or 0 selects the blank
                 // item.
