@@ -139,10 +139,10 @@ namespace Welririx.AssetManagement
             Result r = Result.Success;
             List<int> GroupInspKeys = new List<int>();
             bool HasUsages = false;
-            GridState Grid = GetControlValueContaining<GridState>("Grid1");
-            if (Grid != null)
+            GridState gs = GetControlValueContaining<GridState>("Grid1");
+            if (gs != null)
             {
-                foreach (GridState.GridRow row in Grid.SelectedRows)
+                foreach (GridState.GridRow row in gs.SelectedRows)
                 {
                     foreach (GridState.GridCell cell in row.Cells)
                     {
