@@ -94,7 +94,7 @@ namespace Welririx.AssetManagement
                     IEnumerable<IAssetType> purchTypes = atc.PurchasedAssetTypes;
                     foreach (IAssetType pat in purchTypes)
                     {
-                        DropDownItem ddItem = new DropDownItem(pat.FullDisplayName, pat.AssetType.ToString(), "");
+                        DropDownItem ddItem = new DropDownItem(pat.FullDisplayName, (pat as IAssetType).AssetType.ToString(), "");
                         ddbAssetType.AddItem(ddItem);
                     }
                     // The blank entry stands for no asset type filter. OnAssetTypeChanged treats
