@@ -249,8 +249,8 @@ namespace Welririx.AssetManagement
 		private Result SwapDetailsPage(object costType)
 		{
 			Result result = Result.Success;
-			bool findEnabled = false;
-			bool allEnabled = false;
+			bool addAllVisible = false;
+			bool addEnabled = false;
 
 			// The contractor temp component is cleared only for ServiceContract and Professional,
 			// which both use it.
@@ -263,12 +263,12 @@ namespace Welririx.AssetManagement
 					// code that uses empCode as component value
 					SwapView("UserControlContainer1", PagePath + "/GroupInspCostNewContractedServices.ascx");
 					if (tempComp != null) tempComp.Clear();
-					allEnabled = CurrentUser.HasAccess(43210);// Group Inspection Contracted Services Resource Type
+					addEnabled = CurrentUser.HasAccess(43210);// Group Inspection Contracted Services Resource Type
 					break;
 				case "Labor":
 					// code that uses rate and worked as component values
 					SwapView("UserControlContainer1", PagePath + "/GroupInspCostNewLabor.ascx");
-					allEnabled = CurrentUser.HasAccess(43198); // Group Inspection Labor Resource Type
+					addEnabled = CurrentUser.HasAccess(43198); // Group Inspection Labor Resource Type
 					break;
 				case "ExtraItem":
 					// code that uses item id and quantity as component values
@@ -278,67 +278,67 @@ namespace Welririx.AssetManagement
 					result += SetControlValueContaining("editBoxExtraItem", "");
 					result += SetControlValueContaining("editBoxQuantityUsed", "");
 					result += SetControlValueContaining("editBoxComments", "");
-					allEnabled = CurrentUser.HasAccess(43182); // Group Inspection Extra Item Resource Type
+					addEnabled = CurrentUser.HasAccess(43182); // Group Inspection Extra Item Resource Type
 					break;
 				case "FleetEquipment":
 					// code that uses unit id as component values
 					SwapView("UserControlContainer1", PagePath + "/GroupInspCostNewFleetEquipment.ascx");
-					allEnabled = CurrentUser.HasAccess(43186); // Group Inspection Fleet Equipment Resource Type 
+					addEnabled = CurrentUser.HasAccess(43186); // Group Inspection Fleet Equipment Resource Type 
 					break;
 				case "FleetEquipmentType":
 					// code that uses unit type as component value
 					SwapView("UserControlContainer1", PagePath + "/GroupInspCostNewFleetEquipmentType.ascx");
-					allEnabled = CurrentUser.HasAccess(43190); // Group Inspection Fleet Equipment Type Resource Type 
+					addEnabled = CurrentUser.HasAccess(43190); // Group Inspection Fleet Equipment Type Resource Type 
 					break;
 				case "LaborJobClass":
 					// code that uses job class as component value
 					SwapView("UserControlContainer1", PagePath + "/GroupInspCostNewJobClass.ascx");
-					allEnabled = CurrentUser.HasAccess(43194); // Group Inspection Labor Job Class Resource Type
+					addEnabled = CurrentUser.HasAccess(43194); // Group Inspection Labor Job Class Resource Type
 					break;
 				case "PlantEquipment":
 					// code that uses unit id as component value
 					SwapView("UserControlContainer1", PagePath + "/GroupInspCostNewPlantEquipment.ascx");
-					allEnabled = CurrentUser.HasAccess(43202); // Group Inspection Plant Equipment Resource Type
+					addEnabled = CurrentUser.HasAccess(43202); // Group Inspection Plant Equipment Resource Type
 					break;
 				case "PlantEquipmentType":
 					// code that uses unit type as component value
 					SwapView("UserControlContainer1", PagePath + "/GroupInspCostNewPlantEquipmentType.ascx");
-					allEnabled = CurrentUser.HasAccess(43206); // Group Inspection Plant Equipment Type Resource Type
+					addEnabled = CurrentUser.HasAccess(43206); // Group Inspection Plant Equipment Type Resource Type
 					break;
 				case "Professional":
 					// code that uses empCode as component value
 					SwapView("UserControlContainer1", PagePath + "/GroupInspCostNewProfessional.ascx");
 					if (tempComp != null) tempComp.Clear();
-					allEnabled = CurrentUser.HasAccess(43178); // Group Inspection Professional Resource Type
+					addEnabled = CurrentUser.HasAccess(43178); // Group Inspection Professional Resource Type
 					break;
 				case "Tool":
 					// code that uses empCode as component value
 					SwapView("UserControlContainer1", PagePath + "/GroupInspCostNewTool.ascx");
-					allEnabled = CurrentUser.HasAccess(43214); // Group Inspection Tool Resource Type
+					addEnabled = CurrentUser.HasAccess(43214); // Group Inspection Tool Resource Type
 					break;
 				case "Vehicle":
 					// code that uses unit id as component value
 					SwapView("UserControlContainer1", PagePath + "/GroupInspCostNewVehicle.ascx");
-					allEnabled = CurrentUser.HasAccess(43222); // Group Inspection Vehicle Resource Type
+					addEnabled = CurrentUser.HasAccess(43222); // Group Inspection Vehicle Resource Type
 					break;
 				case "VehicleType":
 					// code that uses unit type as component value
 					SwapView("UserControlContainer1", PagePath + "/GroupInspCostNewVehicleType.ascx");
-					allEnabled = CurrentUser.HasAccess(43226); // Group Inspection Vehicle Type Resource Type
+					addEnabled = CurrentUser.HasAccess(43226); // Group Inspection Vehicle Type Resource Type
 					break;
 				case "UsageGroup":
 					// code that uses usage groups
 					result += SwapView("UserControlContainer1", PagePath + "/GroupInspCostNewUsageGroups.ascx");
 					result += RuleSelectUsageGroup();
-					allEnabled = CurrentUser.HasAccess(43218); // Group Inspection Usage Group Resource Type
-					if (allEnabled)
-						findEnabled = true;
+					addEnabled = CurrentUser.HasAccess(43218); // Group Inspection Usage Group Resource Type
+					if (addEnabled)
+						addAllVisible = true;
 					break;
 			}
 			// Cost types that don't match a case leave both flags false, which hides Add All and
 			// disables Add. Only UsageGroup can show Add All.
-			result += Page.AddCommand(new CmdSetInternalButtonVisible("AddAllButton", findEnabled));
-			result += Page.AddCommand(new CmdSetInternalButtonDisabled("AddButton", !allEnabled));
+			result += Page.AddCommand(new CmdSetInternalButtonVisible("AddAllButton", addAllVisible));
+			result += Page.AddCommand(new CmdSetInternalButtonDisabled("AddButton", !addEnabled));
 
 			return result;
 		}
