@@ -624,7 +624,6 @@ namespace Welririx.AssetManagement
                                         assetInspection.SetProperty("InspectionSource.Code", inspsInspectionSource);
                                         assetInspection.SetProperty("ReferenceNumber", inspsReferenceNumber);
                                         assetInspection.SetProperty("PlanKey.Code", inspsPlanKey);
-                                        assetInspection.SetProperty("PlanKey.Code", inspsPlanKey);
                                         assetInspection.SetProperty("BudgetNumber.BudgetNumberKey", inspsBudgetNumberKey);
                                         assetInspection.SetProperty("Priority.Code", inspsPriority);
                                         assetInspection.SetProperty("Problem.Code", inspsProblem);
@@ -1038,7 +1037,6 @@ namespace Welririx.AssetManagement
                             assetInspection.SetProperty("Project.Code", inspsProject);
                             assetInspection.SetProperty("InspectionSource.Code", inspsInspectionSource);
                             assetInspection.SetProperty("ReferenceNumber", inspsReferenceNumber);
-                            assetInspection.SetProperty("PlanKey.Code", inspsPlanKey);
                             assetInspection.SetProperty("PlanKey.Code", inspsPlanKey);
                             assetInspection.SetProperty("BudgetNumber.BudgetNumberKey", inspsBudgetNumberKey);
                             assetInspection.SetProperty("Priority.Code", inspsPriority);

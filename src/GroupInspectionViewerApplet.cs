@@ -723,7 +723,6 @@ namespace Welririx.AssetManagement {
                 newAssetInsp.SetProperty("InspectionSource.Code", source);
                 newAssetInsp.SetProperty("ReferenceNumber", reference);
                 newAssetInsp.SetProperty("PlanKey.Code", planKey);
-                newAssetInsp.SetProperty("PlanKey.Code", planKey);
                 newAssetInsp.SetProperty("BudgetNumber.BudgetNumberKey", budgetNumber);
                 newAssetInsp.SetProperty("Priority.Code", priority);
                 newAssetInsp.SetProperty("Problem.Code", problem);
@@ -1081,7 +1080,7 @@ namespace Welririx.AssetManagement {
       r = CallChildApplet(@"Welririx.AssetManagement.GroupInspCostsAddApplet", new EventDelegate(ReturnFromResourceUsage), itinerary.GroupInspectionKey);
       return r;
     }
-    #region "return from resourcece usage"
+    #region "return from resource usage"
     public Result ReturnFromResourceUsage(params object[] p_Parameters)
     {
       Result r = Result.Success;
@@ -1100,7 +1099,7 @@ namespace Welririx.AssetManagement {
       }
     }
     #endregion
-    #region "Get all selected Resource Usagw Keys"
+    #region "Get all selected Resource Usage Keys"
     /// <summary>
     /// This collects the summary ordinal of each selected usage row. It returns null, not an empty
     /// list, when nothing is selected.
